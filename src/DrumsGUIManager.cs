@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using Torvotor.TorvotorGUI;
-using Torvotor.TorvotorGUI.GUIModel;
+using static Torvotor.TorvotorGUI.GUIModel;
 using Torvotor.Utils;
 using Torvotor.Percussion.Utils;
 using Torvotor.Percussion.GUI;

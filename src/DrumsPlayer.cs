@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using Torvotor.Metronome.GUI;
-using Torvotor.Metronome.Utils;
 using Torvotor.Percussion.GUI;
 using Torvotor.Percussion.Utils;
 

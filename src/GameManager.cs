@@ -2,6 +2,7 @@ using Torvotor.Metronome;
 using Torvotor.Percussion;
 using Torvotor.Percussion.Utils;
 using Torvotor.Utils;
+using Torvotor.Utils.Extensions;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using Torvotor.TorvotorGUI;
 using Torvotor.Percussion;
 using Torvotor.Percussion.GUI;
-using Torvotor.Percussion.Metronome;
 using Torvotor.Percussion.Popups;
 using Torvotor.Utils;
 using Torvotor.MenuAssets;
@@ -285,7 +284,12 @@ public class MainMenuGUIManager : MonoBehaviour
 
 	void DisableAds()
 	{
-		
+		// Buys the remove-ads product; only a paid answer turns ads off.
+		UnityEngine.Purchasing.StoreController.InitiatePurchase("remove_ads", paid =>
+		{
+			if (paid)
+				GameManager.Instance.Settings.SetValue(Settings.SettingsValuesNames.DisableAds, true);
+		});
 	}
 
 	/// <summary>

@@ -1,7 +1,6 @@
 using System;
 
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
 

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 using Torvotor.Metronome;
 using Torvotor.TorvotorGUI;
-using Torvotor.TorvotorGUI.GUIModel;
+using static Torvotor.TorvotorGUI.GUIModel;
 using Torvotor.Percussion.GUI;
 
 using Torvotor.Utils;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Torvotor.TorvotorGUI;
-using Torvotor.TorvotorGUI.GUIModel;
+using static Torvotor.TorvotorGUI.GUIModel;
 
 using Torvotor.Utils;
 using Torvotor.Utils.Extensions;

@@ -1,11 +1,9 @@
 using UnityEngine;
 using Torvotor.Utils;
-using Torvotor.Localization;
 using Torvotor.Audio;
 using System.Collections;
 using Torvotor.GUI;
 using UnityEngine.UI;
-using Torvotor.Utils.Coroutines;
 using System.Collections.Generic;
 using TouchScript.Gestures;
 

@@ -175,7 +175,7 @@ namespace Torvotor.Percussion.Popups
 			ToggleConfirmInfo (false);
 
 			// Auto-drummer playback is paused while the pop-up is open and resumed in Hide.
-			if (GameManager.Instance.GameMode == Torvotor.Percussion.Settings.GameMode.AutoDrummer) {
+			if (GameManager.Instance.GameMode == Settings.GameMode.AutoDrummer) {
 				MidiPlayer.Stop ();
 			}
 		}
@@ -187,7 +187,7 @@ namespace Torvotor.Percussion.Popups
 			// Resets the shown recording time whether the song was saved or discarded.
 			RecordingTime.text = "00:00";
 
-			if (GameManager.Instance.GameMode == Torvotor.Percussion.Settings.GameMode.AutoDrummer) {
+			if (GameManager.Instance.GameMode == Settings.GameMode.AutoDrummer) {
 				MidiPlayer.Play ();
 			}
 		}

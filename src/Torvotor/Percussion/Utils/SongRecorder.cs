@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Torvotor.Percussion.GUI;
 using UnityEngine;
 using Torvotor.Percussion.Utils;
-using Torvotor.Percussion.XmlUtils;
 
 /// <summary>
 /// Klasa zapisujaca dzwieki wprowadzane przez zarejestrowanych dostawcow zdarzen
