@@ -5,6 +5,8 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
 using Xunit;
 
 namespace Game.Tests
@@ -44,6 +46,49 @@ namespace Game.Tests
 			Assert.True(ExitCode == 0, "exit " + ExitCode + "\n" + Output + stderr.Result);
 			Assert.DoesNotContain("Exception", Output + stderr.Result);
 			return Output;
+		}
+
+		/// <summary>
+		/// Runs the Player inside this test process on fresh copies of the game and its stand-ins, so that
+		/// the test's own call (set before the scene loads) reaches a stand-in; stdin and stdout are swapped for the run.
+		/// </summary>
+		public string RunInProcess(Action<Assembly> testCall, params string[] commands)
+		{
+			var context = new FreshCopies();
+			testCall(context.LoadFromAssemblyName(new AssemblyName("Stubs")));
+			TextReader stdin = Console.In;
+			TextWriter stdout = Console.Out;
+			string dataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+			var output = new StringWriter();
+			try
+			{
+				Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
+				Console.SetIn(new StringReader(string.Join("\n", commands) + "\n"));
+				Console.SetOut(output);
+				ExitCode = (int)context.LoadFromAssemblyName(new AssemblyName("Player")).EntryPoint.Invoke(null, null);
+			}
+			finally
+			{
+				Console.SetIn(stdin);
+				Console.SetOut(stdout);
+				Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
+				context.Unload();
+			}
+			Output = output.ToString();
+			Assert.Equal(0, ExitCode);
+			return Output;
+		}
+
+		/// <summary>Loads the program's own assemblies anew from the test's folder; the framework is shared.</summary>
+		class FreshCopies : AssemblyLoadContext
+		{
+			public FreshCopies() : base(isCollectible: true) { }
+
+			protected override Assembly Load(AssemblyName name)
+			{
+				string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+				return name.Name.StartsWith("System") || name.Name.StartsWith("xunit") || !File.Exists(path) ? null : LoadFromAssemblyPath(path);
+			}
 		}
 
 		/// <summary>The sounds printed as [audio T] CLIP VOLUME, in order.</summary>

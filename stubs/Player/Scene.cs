@@ -25,9 +25,11 @@ static class Scene
 		cam.AddComponent<Camera>().orthographicSize = 5;
 		roots.Add(cam);
 
-		// The splash comes first: its Awake makes the first read of the settings (through the ads
-		// manager), so their reset to defaults on a first start happens before any panel listens.
+		// The splash and the popups load first: they make the first read of the settings (the splash
+		// through the ads manager, the headphones hint itself), so the reset to defaults on a first
+		// start happens before any panel listens to the settings' events.
 		roots.Add(BuildSplash());
+		roots.Add(BuildPopups());
 
 		GameObject managers = Obj(null, "Managers");
 		managers.AddComponent<GameController>();
@@ -45,7 +47,6 @@ static class Scene
 		roots.Add(game);
 
 		roots.Add(BuildMainMenu());
-		roots.Add(BuildPopups());
 		return roots;
 	}
 
