@@ -57,32 +57,37 @@ namespace Game.Tests
 			var context = new FreshCopies();
 			testCall(context.LoadFromAssemblyName(new AssemblyName("Stubs")));
 			TextReader stdin = Console.In;
-			TextWriter stdout = Console.Out;
+			TextWriter stdout = Console.Out, stderr = Console.Error;
 			string dataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
-			var output = new StringWriter();
+			StringWriter output = new StringWriter(), errors = new StringWriter();
 			try
 			{
 				Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
 				Console.SetIn(new StringReader(string.Join("\n", commands) + "\n"));
 				Console.SetOut(output);
+				Console.SetError(errors);
 				ExitCode = (int)context.LoadFromAssemblyName(new AssemblyName("Player")).EntryPoint.Invoke(null, null);
 			}
 			finally
 			{
 				Console.SetIn(stdin);
 				Console.SetOut(stdout);
+				Console.SetError(stderr);
 				Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
-				context.Unload();
 			}
 			Output = output.ToString();
 			Assert.Equal(0, ExitCode);
+			Assert.DoesNotContain("Exception", Output + errors);
 			return Output;
 		}
 
-		/// <summary>Loads the program's own assemblies anew from the test's folder; the framework is shared.</summary>
+		/// <summary>
+		/// Loads the program's own assemblies anew from the test's folder; the framework is shared. Not
+		/// collectible: XmlSerializer (PlayerPrefs) cannot build its serializers for collectible types.
+		/// </summary>
 		class FreshCopies : AssemblyLoadContext
 		{
-			public FreshCopies() : base(isCollectible: true) { }
+			public FreshCopies() : base(isCollectible: false) { }
 
 			protected override Assembly Load(AssemblyName name)
 			{
