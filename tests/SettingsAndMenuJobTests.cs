@@ -90,8 +90,9 @@ namespace Game.Tests
 			var commands = new List<string> { "wait 5", "tap CloseHeadphones", "tap MainMenu" };
 			foreach (var opened in Panels)
 				commands.AddRange(new[] { "tap " + opened.button }.Concat(Panels.Select(p => "show " + p.panel)));
-			// Info panel, then the menu, then the exit popup shows and hides; Exit in the popup quits.
-			commands.AddRange(new[] { "key escape", "show InfoPanel", "show UIMainMenu", "key escape", "show UIMainMenu",
+			// Rate us opens the store page; the back key closes the info panel, then the menu, then the exit popup
+			// shows and hides; Exit in the popup quits.
+			commands.AddRange(new[] { "tap RateUs", "key escape", "show InfoPanel", "show UIMainMenu", "key escape", "show UIMainMenu",
 				"key escape", "show ExitPopup/FullScreenPopup", "key escape", "wait 1", "show ExitPopup/FullScreenPopup",
 				"tap MainMenu", "tap UIExitButton", "tap ExitCancel", "wait 1", "show ExitPopup/FullScreenPopup",
 				"tap UIExitButton", "tap Exit", "show UIMainMenu" });
@@ -103,6 +104,7 @@ namespace Game.Tests
 				expected.AddRange(Panels.Select((p, j) => i == j ? "active" : "inactive"));
 			expected.AddRange(new[] { "inactive", "active", "inactive", "active", "inactive", "inactive" });
 			Assert.Equal(expected, states);
+			Assert.Contains("[open URL] ", output);
 			Assert.EndsWith("[quit]", output.TrimEnd());
 		}
 	}
