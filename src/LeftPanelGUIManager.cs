@@ -293,6 +293,7 @@ public class LeftPanelGUIManager : MonoBehaviour
 	void EndRecording()
 	{
 		songRecorder.StopRecording();
+		recordingButton.IsActive = false;
 		songRecorder.IsPause = false;
 		// counter holds the last whole-second duration the timer coroutine computed.
 		recordPopup.Init(songRecorder.GetRecorderData(), counter);

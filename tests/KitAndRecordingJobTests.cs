@@ -72,8 +72,9 @@ namespace Game.Tests
 				"tap UIRecordingButton", "wait 0.5", "tap Drum_Kick", "tap Drum_SnareDrum", "wait 1", "tap UIRecordingButton", "wait 1",
 				"tap Ok", "show SongName/Title",
 				"type InputField EighteenCharacters", "tap Ok", "show SongName/Title",
+				"type InputField a/b", "tap Ok", "wait 1", "show SongName/Title",
 				"type InputField Beat", "tap Ok", "wait 1", "show " + Popup,
-				"tap UIRecordingButton", "tap Drum_Kick", "tap UIRecordingButton", "wait 1",
+				"tap UIRecordingButton", "tap Drum_Kick", "wait 241", "show UIRecordingButton",
 				"type InputField Beat", "tap Ok", "show SongName/Title",
 				"tap Cancel", "show " + Popup, "show ConfirmObject/Title",
 				"tap ConfirmCancel", "show RecordEndPopup/FullScreenPopup/ConfirmObject",
@@ -84,6 +85,7 @@ namespace Game.Tests
 			{
 				Popup + "/SongName/Title active Text=\"Enter song name\"",
 				Popup + "/SongName/Title active Text=\"Too long name\"",
+				Popup + "/SongName/Title active Text=\"Save failed. The file name is not valid\"",
 				Popup + " inactive",
 				Popup + "/SongName/Title active Text=\"That name already exist\"",
 				Popup + " active",
@@ -92,6 +94,8 @@ namespace Game.Tests
 				Popup + " inactive",
 			}, Shown(output, Popup));
 			Assert.Single(Shown(output, "File saved"));
+			// The second recording ended by the 240 s cap: the pop-up is open and the record button is off.
+			Assert.Contains("UIRecordingButton active IsActive=false", output);
 			Assert.Equal(new[] { "Beat.data" }, Directory.GetFiles(Path.Combine(run.DataPath, "DrumSongs")).Select(Path.GetFileName));
 			Assert.Contains("Content/Beat/SongName active Text=\"Beat\"", output);
 		}

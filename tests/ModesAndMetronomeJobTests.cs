@@ -129,25 +129,33 @@ namespace Game.Tests
 			string output = run.Run(Start, "show metronomeOFF", MetronomeOn, "tap metronomeOFF", "wait 3",
 				"show BackgroundCollider", "show tempoName_Txt",
 				"tap frame_metrumUp", "tap frame_metrumUp", "tap play", "wait 4.2", "show metrumUp_txt",
-				"tap tap_button", "wait 0.4", "tap tap_button", "show tempoName_Txt", "show tempoValue_txt", "wait 3",
+				"tap tap_button", "wait 0.4", "tap tap_button", "wait 0.4", "tap tap_button", "wait 0.4", "tap tap_button",
+				"show tempoName_Txt", "wait 3", "show tempoValue_txt", "tap play", "show play", "tap play", "wait 1", "show play",
+				"tap arrow_down_metrumUp", "wait 0.5", "tap arrow_down_metrumUp", "wait 1", "show metrumUp_txt", "wait 2", "show metrumUp_txt",
 				"tap play", "show play", "wait 3", "tap close", "wait 3", "show BackgroundCollider");
 			var segments = SoundsBetweenShows(output);
 
 			Assert.Equal(new[] { "inactive" }, Shown(output, "metronomeOFF"));
 			Assert.Equal(new[] { "active", "inactive" }, Shown(output, "BackgroundCollider"));
 			Assert.Equal(new[] { "Lento", "Allegro" }, Shown(output, "tempoName_Txt", "active Text=\"(\\w+)\""));
-			Assert.Equal(new[] { "4" }, Shown(output, "metrumUp_txt", "active Text=\"(\\w+)\""));   // two meter taps: 4/4
+			Assert.Equal(new[] { "4", "2", "2" }, Shown(output, "metrumUp_txt", "active Text=\"(\\w+)\""));   // two meter taps: 4/4; two arrow taps down: 2/4
 			Assert.Equal(new[] { "133" }, Shown(output, "tempoValue_txt", "active Text=\"(\\w+)\""));
 
 			// Tempo 60 in 4/4: a click a second, strong accent on 1, weak on 3.
 			var at60 = segments[3];
 			Assert.Equal(new[] { "AkcentMClass", "ClassMet", "AkcentSClass", "ClassMet", "AkcentMClass" }, at60.Select(s => s.clip));
 			Assert.All(Gaps(at60), gap => Assert.InRange(gap, 0.97f, 1.02f));
-			// Taps 0.45 s apart give 133 bpm: the clicks restart at once, 60/133 s apart, until stopped.
-			var at133 = segments[4].Concat(segments[5]).Concat(segments[6]).ToList();
+			// Taps 0.45 s apart give 133 bpm, every one of them: the clicks restart at once, 60/133 s apart.
+			var at133 = segments[4].Concat(segments[5]).ToList();
 			Assert.True(at133.Count >= 6, string.Join(", ", at133));
 			Assert.All(Gaps(at133), gap => Assert.InRange(gap, 60f / 133 - 0.02f, 60f / 133 + 0.02f));
-			Assert.Empty(segments[7].Concat(segments[8]));   // after the stop
+			// Play after a stop starts on the bar's first beat.
+			Assert.Equal(new[] { "AkcentMClass", "ClassMet", "AkcentSClass" }, segments[7].Select(s => s.clip));
+			// Down to 3/4, then to 2/4 while playing: every second click is the accent.
+			string[] inTwoFour = segments[9].Select(s => s.clip).ToArray();
+			Assert.Equal(new[] { "AkcentMClass", "ClassMet" }, inTwoFour.Take(2).OrderBy(c => c));
+			Assert.Equal(inTwoFour.Skip(2), inTwoFour.SkipLast(2));
+			Assert.Empty(segments[11].Concat(segments[12]));   // after the stop
 		}
 
 		[Fact]
@@ -165,14 +173,20 @@ namespace Game.Tests
 				"frame_metrumDown" };
 			var script = new List<string> { Start, MetronomeOn };
 			script.AddRange(names.Select(n => "slide SliderTempo " + n.tempo + "\nshow tempoName_Txt"));
-			script.AddRange(meterTaps.Select(t => "tap " + t + "\nshow metrumUp_txt\nshow metrumDown_txt\nshow metrum5_txt"));
+			const string Show = "\nshow metrumUp_txt\nshow metrumDown_txt\nshow metrum5_txt", Reopen = "tap metronomeOFF\nwait 3" + Show;
+			script.AddRange(meterTaps.Select(t => "tap " + t + Show));
+			script.Add(Reopen);
+			script.AddRange(new[] { "arrow_up_metrumDown", "frame_metrumUp", "arrow_down_metrumDown" }.Select(t => "tap " + t + Show));
+			script.Add("tap close\nwait 3\n" + Reopen);
 			string output = new PlayerRun().Run(script.ToArray());
 
 			Assert.Equal(names.Select(n => n.name), Shown(output, "tempoName_Txt", "active Text=\"([^\"]*)\""));
 			string[] meters = Regex.Matches(output, "metrumUp_txt active Text=\"(\\d)\"\\r?\\n.*Text=\"(\\d)\"\\r?\\n.*Text=\"([^\"]*)\"")
 				.Select(m => m.Groups[1].Value + "/" + m.Groups[2].Value + m.Groups[3].Value).ToArray();
-			// Up cycles 2, 3, 4, 5 (2+3), 5 (3+2) and wraps in x/4; x/8 adds 6; back to x/4 from 6 gives 5 (3+2).
-			Assert.Equal(new[] { "3/4", "4/4", "5/4(2+3)", "5/4(3+2)", "2/4", "2/8", "3/8", "4/8", "5/8(2+3)", "5/8(3+2)", "6/8", "5/4(3+2)" }, meters);
+			// Up cycles 2, 3, 4, 5 (2+3), 5 (3+2) and wraps in x/4; x/8 adds 6; back to x/4 from 6 (frame or arrow) gives
+			// 5 (3+2), and so does the metronome opened again.
+			Assert.Equal(new[] { "3/4", "4/4", "5/4(2+3)", "5/4(3+2)", "2/4", "2/8", "3/8", "4/8", "5/8(2+3)", "5/8(3+2)", "6/8", "5/4(3+2)",
+				"5/4(3+2)", "5/8(3+2)", "6/8", "5/4(3+2)", "5/4(3+2)" }, meters);
 		}
 	}
 }

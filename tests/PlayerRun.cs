@@ -44,7 +44,8 @@ namespace Game.Tests
 			process.WaitForExit();
 			ExitCode = process.ExitCode;
 			Assert.True(ExitCode == 0, "exit " + ExitCode + "\n" + Output + stderr.Result);
-			Assert.DoesNotContain("Exception", Output + stderr.Result);
+			// A script's exception is reported on standard error; the game's own error log (a failed save) is output.
+			Assert.DoesNotContain("Exception", stderr.Result);
 			return Output;
 		}
 

@@ -750,6 +750,7 @@ namespace Torvotor.Metronome
                 clickOne = 0.0;
                 clickTwo = 0.0;
                 delay = 0.0;
+                additionalCounter = additionalCounter2 = 0;
             }
         }
 
@@ -914,6 +915,7 @@ namespace Torvotor.Metronome
                 metrumDown = 4;
             }
             settings.SetValue(MetronomeSettings.SettingsValuesNames.MetronomeMetrumDown, metrumDown);
+            settings.SetValue(MetronomeSettings.SettingsValuesNames.MetronomeMetrumUp, metrumCounter);
             ChangeandSaveMetrum();
         }
 
@@ -956,6 +958,7 @@ namespace Torvotor.Metronome
                 Reload(true);
             }
             settings.SetValue(MetronomeSettings.SettingsValuesNames.MetronomeMetrumDown, metrumDown);
+            settings.SetValue(MetronomeSettings.SettingsValuesNames.MetronomeMetrumUp, metrumCounter);
             ChangeandSaveMetrum();
         }
 
@@ -975,9 +978,6 @@ namespace Torvotor.Metronome
             if (metrumCounter <= 6 && metrumCounter > 1)
             {
                 metrumCounter--;
-            }
-            if(metrumCounter > 1)
-            {
                 Reload(true);
             }
             MetrumSwitch(metrumCounter);
@@ -1241,11 +1241,9 @@ namespace Torvotor.Metronome
                 }
                 else
                 {
+                    delayFinal = 0.0;
                     for (i = 0; i < tapTab.Count; i++)
                     {
-                        // delayFinal still holds the previous average when this sum starts, so
-                        // each tap's result includes the last mean. It is zeroed only on a first
-                        // tap.
                         delayFinal += (double)tapTab[i];
                     }
 

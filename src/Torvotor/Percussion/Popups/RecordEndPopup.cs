@@ -228,10 +228,8 @@ namespace Torvotor.Percussion.Popups
 					}
 
 					if (!findName) {
-						SaveFile ();
-						// Hide runs whether or not SaveFile succeeded, so its failure message is
-						// set on a closing pop-up.
-						Hide ();
+						if (SaveFile ())
+							Hide ();
 					} else {
 						TitleText.text = "That name already exist";
 						StartCoroutine ("highlightText");
@@ -257,7 +255,7 @@ namespace Torvotor.Percussion.Popups
 			AllowToClickMainButtons = !value;
 		}
 		//-----------------------------------------------------------------------
-		void SaveFile()
+		bool SaveFile()
 		{
 			MidiPlayer player = new MidiPlayer ();
 			bool saveCorrect = player.SaveFile (new Song (SongName.text, SongDrumList, songTime));
@@ -265,6 +263,7 @@ namespace Torvotor.Percussion.Popups
 				TitleText.text = "Save failed. The file name is not valid";
 			else
 				Debug.Log ("File saved");
+			return saveCorrect;
 		}
 
 		#endregion
