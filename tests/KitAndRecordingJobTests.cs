@@ -105,21 +105,21 @@ namespace Game.Tests
 		{
 			var record = new PlayerRun();
 			record.Run(Start, "tap UIRecordingButton", "wait 0.5", "tap Drum_Kick", "wait 1", "tap Drum_HiHat", "wait 0.5",
-				"tap Drum_SnareDrum", "wait 0.3", "tap UIRecordingButton", "type InputField Beat", "tap Ok", "wait 1");
+				"tap Drum_SnareDrum", "wait 0.3", "tap UIRecordingButton", "type InputField My song", "tap Ok", "wait 1");
 			var recorded = record.Sounds();
 
 			// A second run on the same data: the song is kept, as after a restart.
 			var run = new PlayerRun(record.DataPath);
 			string output = run.Run(Start, "tap MainMenu", "tap UIRecordedListButton", "wait 0.5",
-				"show Content/Beat/SongName", "show Content/Beat/SongTime", "show NoRecordedSongs",
-				"tap Beat/Play", "wait 1.2", "show RecordingPanel/Canvas/Time", "show UIPlayButton",
+				"show Content/My song/SongName", "show Content/My song/SongTime", "show NoRecordedSongs",
+				"tap My song/Play", "wait 1.2", "show RecordingPanel/Canvas/Time", "show UIPlayButton",
 				"wait 1", "show RecordingPanel/Canvas/Time", "show UIPlayButton",
-				"tap MainMenu", "tap UIRecordedListButton", "wait 0.5", "tap Beat/Delete",
-				"show RecordedList/Canvas/ConfirmObject", "show Content/Beat",
-				"tap ConfirmDeleteSong", "wait 0.5", "show Content/Beat", "show NoRecordedSongs");
+				"tap MainMenu", "tap UIRecordedListButton", "wait 0.5", "tap My song/Delete",
+				"show RecordedList/Canvas/ConfirmObject", "show Content/My song",
+				"tap ConfirmDeleteSong", "wait 0.5", "show Content/My song", "show NoRecordedSongs");
 
-			Assert.Contains("Content/Beat/SongName active Text=\"Beat\"", output);
-			Assert.Contains("Content/Beat/SongTime active Text=\"00:02\"", output);
+			Assert.Contains("Content/My song/SongName active Text=\"My song\"", output);
+			Assert.Contains("Content/My song/SongTime active Text=\"00:02\"", output);
 			var played = run.Sounds();
 			Assert.Equal(new[] { "Kick", "Hi-hat open", "Snare drum" }, played.Select(s => s.clip));
 			for (int i = 1; i < 3; i++)
@@ -137,12 +137,12 @@ namespace Game.Tests
 			{
 				list + "NoRecordedSongs inactive Text=\"No recorded songs\"",
 				list + "ConfirmObject active",
-				list + "Panel/List/Viewport/Content/Beat active",
+				list + "Panel/List/Viewport/Content/My song active",
 				list + "NoRecordedSongs active Text=\"No recorded songs\"",
-			}, Shown(output, list).Where(l => !l.Contains("/Beat/")));
-			Assert.Contains("no object Content/Beat", output);
+			}, Shown(output, list).Where(l => !l.Contains("/My song/")));
+			Assert.Contains("no object Content/My song", output);
 			Assert.Empty(Directory.GetFiles(Path.Combine(run.DataPath, "DrumSongs")));
-			Assert.DoesNotContain("Beat", File.ReadAllText(Path.Combine(run.DataPath, "PlayerPrefs.json")));
+			Assert.DoesNotContain("My song", File.ReadAllText(Path.Combine(run.DataPath, "PlayerPrefs.json")));
 		}
 	}
 }

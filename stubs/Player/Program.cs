@@ -38,23 +38,24 @@ static class Program
 		switch (w[0])
 		{
 			case "tap":
-				if ((target = Active(w[1])) == null) return;
+				int offset = w.Length > 3 && IsNum(w[^2]) && IsNum(w[^1]) ? 2 : 0;
+				if ((target = Active(Name(w, offset))) == null) return;
 				Vector2 at = (Vector2)target.transform.position;
-				if (w.Length > 3)
-					at += new Vector2(Num(w[2]), Num(w[3]));
+				if (offset > 0)
+					at += new Vector2(Num(w[^2]), Num(w[^1]));
 				Press(target, at);
 				Frames(1);
 				TouchSimulator.Release();
 				break;
 			case "hold":
-				if ((target = Active(w[1])) == null) return;
+				if ((target = Active(Name(w, 1))) == null) return;
 				Press(target, target.transform.position);
-				Frames(Count(Num(w[2])));
+				Frames(Count(Num(w[^1])));
 				TouchSimulator.Release();
 				break;
 			case "drag":
-				if ((target = Active(w[1])) == null) return;
-				Vector2 from = target.transform.position, to = new Vector2(Num(w[2]), Num(w[3]));
+				if ((target = Active(Name(w, 2))) == null) return;
+				Vector2 from = target.transform.position, to = new Vector2(Num(w[^2]), Num(w[^1]));
 				Press(target, from);
 				Frames(Count(0.6f));
 				for (int i = 1; i <= 10; i++)
@@ -67,9 +68,9 @@ static class Program
 				TouchSimulator.Release();
 				break;
 			case "slide":
-				if ((target = Active(w[1])) == null) return;
+				if ((target = Active(Name(w, 1))) == null) return;
 				Slider slider = target.GetComponent<Slider>();
-				slider.value = Num(w[2]);
+				slider.value = Num(w[^1]);
 				if (slider is IPointerUpHandler up)
 					up.OnPointerUp(null);
 				break;
@@ -86,7 +87,7 @@ static class Program
 				Frames(Count(Num(w[1])));
 				break;
 			case "show":
-				Show(w[1]);
+				Show(Name(w, 0));
 				break;
 			default:
 				Console.WriteLine("unknown command " + line);
@@ -104,6 +105,11 @@ static class Program
 	static int Count(float seconds) => Math.Max(1, (int)Math.Round(seconds * 60));
 
 	static float Num(string s) => float.Parse(s, NumberStyles.Float, Inv);
+
+	static bool IsNum(string s) => float.TryParse(s, NumberStyles.Float, Inv, out _);
+
+	/// <summary>NAME: the words after the command and before the last `numbers` words, joined by single spaces.</summary>
+	static string Name(string[] w, int numbers) => string.Join(" ", w, 1, w.Length - 1 - numbers);
 
 	static void Press(GameObject target, Vector2 at)
 	{
