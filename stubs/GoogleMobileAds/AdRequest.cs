@@ -6,19 +6,17 @@ namespace GoogleMobileAds.Api
 
 	public class AdSize
 	{
-		/// <summary>The standard banner, 320 × 50 density-independent units.</summary>
-		public static readonly AdSize Banner = new AdSize(320, 50);
+		/// <summary>The standard banner, 320 × 50 density-independent units; only its height is read.</summary>
+		public static readonly AdSize Banner = new AdSize(50);
 
-		public int Width { get; }
 		public int Height { get; }
 
-		public AdSize(int width, int height)
+		AdSize(int height)
 		{
-			Width = width;
 			Height = height;
 		}
 	}
 
-	/// <summary>No ad server is reachable here, so every load that is not switched on by a test fails with this.</summary>
+	/// <summary>No ad server is reachable here, so every load fails with this.</summary>
 	public class LoadAdError { }
 }

@@ -1,14 +1,11 @@
 // Stands in for Google Mobile Ads' BannerView (GoogleMobileAds.Api): a banner ad at a screen edge. No ad
-// server is reachable here, so a banner never loads, unless a test sets BannerView.LoadForTest.
+// server is reachable here, so a banner never loads.
 using System;
 
 namespace GoogleMobileAds.Api
 {
 	public class BannerView
 	{
-		/// <summary>Test switch: while true, LoadAd delivers the banner (OnBannerAdLoaded) at once.</summary>
-		public static bool LoadForTest { get; set; }
-
 		/// <summary>Pixels per density-independent unit of the stand-in phone's screen (1080 px for 360 units).</summary>
 		const float Density = 3f;
 
@@ -21,11 +18,8 @@ namespace GoogleMobileAds.Api
 			size = adSize;
 		}
 
-		public void LoadAd(AdRequest request)
-		{
-			if (LoadForTest && OnBannerAdLoaded != null)
-				OnBannerAdLoaded();
-		}
+		/// <summary>No banner arrives, so OnBannerAdLoaded is never raised.</summary>
+		public void LoadAd(AdRequest request) { }
 
 		/// <summary>There is no screen to draw the banner on here.</summary>
 		public void Show() { }

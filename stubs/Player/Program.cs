@@ -1,5 +1,5 @@
 // Stands in for Unity's player: loads the scene (Scene.cs) with the prefabs registered (Prefabs.cs),
-// runs frames at 60 a second and turns the typed commands of shared/DESIGN.md into touches and keys.
+// runs frames at 60 a second and turns the typed commands that README.md lists into touches and keys.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -140,7 +140,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// An AudioClip is a blank clip named after the path's last part. A component type gives the
-		/// registered prefab, or else an object holding just that component.
+		/// registered prefab, or null where nothing is registered at that path.
 		/// </summary>
 		public static T Load<T>(string path) where T : Object
 		{
@@ -152,7 +152,7 @@ namespace UnityEngine
 				else
 				{
 					if (!factories.TryGetValue(path, out Func<GameObject> build))
-						build = () => { var go = new GameObject(lastPart); go.AddComponent(typeof(T)); return go; };
+						return null;
 					PlayerLoop.prefabDepth++;
 					try { asset = PlayerLoop.Build(build); }
 					finally { PlayerLoop.prefabDepth--; }

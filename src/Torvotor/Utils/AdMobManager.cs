@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using GoogleMobileAds.Api;
-using Torvotor.Percussion.Utils;
 
 namespace Torvotor.Utils
 {
@@ -34,10 +33,6 @@ namespace Torvotor.Utils
 
         private InterstitialAd interstitialAd;
         private bool waitingForFullScreen;
-        /// <summary>
-        /// Time.time of the last full-screen ad; set so that the first one may show at once.
-        /// </summary>
-        private float lastFullScreenTime = -Constants.SECONDS_BETWEEN_ADS;
 
         #endregion Fields
 
@@ -145,8 +140,6 @@ namespace Torvotor.Utils
         {
             if (AdsDisabled)
                 return false;
-            if (!force && Time.time - lastFullScreenTime < Constants.SECONDS_BETWEEN_ADS)
-                return false;
             if (interstitialAd == null || !interstitialAd.CanShowAd())
             {
                 if (!waitingForFullScreen)
@@ -154,7 +147,6 @@ namespace Torvotor.Utils
                 return false;
             }
 
-            lastFullScreenTime = Time.time;
             interstitialAd.Show();
             return true;
         }

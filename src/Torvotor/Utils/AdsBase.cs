@@ -18,8 +18,8 @@ namespace Torvotor.Utils
         public abstract bool WaitingForFullScreen { get; }
 
         /// <summary>
-        /// Shows a full-screen ad if one is ready. force skips the wait of
-        /// Constants.SECONDS_BETWEEN_ADS since the last one. Returns whether an ad was shown.
+        /// Shows a full-screen ad if one is ready. Returns whether an ad was shown. The menu paces
+        /// the ads (MainMenuGUIManager.CheckAd), so force changes nothing here.
         /// </summary>
         public abstract bool TryShowFullScreenAd(bool force);
     }
