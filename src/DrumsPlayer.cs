@@ -123,9 +123,8 @@ public class DrumsPlayer : MonoBehaviour
         {
             BinaryFormatter binaryFormater = new BinaryFormatter();
             binaryFormater.Binder = new DrumSongBinder();
-            FileStream fileStream = File.Open(Application.persistentDataPath + "/DrumSongs/" + songName + ".data", FileMode.Open);
-            drumsList = (List<Drum>)binaryFormater.Deserialize(fileStream);
-            fileStream.Close();
+            using (FileStream fileStream = File.Open(Application.persistentDataPath + "/DrumSongs/" + songName + ".data", FileMode.Open))
+                drumsList = (List<Drum>)binaryFormater.Deserialize(fileStream);
         }
         return drumsList;
     }

@@ -131,7 +131,6 @@ public class MainMenuGUIManager : MonoBehaviour
 		UIBaseButton.ButtonClicked += UIButtonTouchHandler;
 		Settings.OnDisabledAds += OnDisableAds;
 		Settings.OnGameModeChange += Settings_OnGameModeChange;
-		// This event is not removed in OnDisable, unlike the subscriptions above.
 		GameManager.Instance.AdsManager.closeAction += AfterAd;
 	}
 
@@ -140,6 +139,7 @@ public class MainMenuGUIManager : MonoBehaviour
 		UIBaseButton.ButtonClicked -= UIButtonTouchHandler;
 		Settings.OnDisabledAds -= OnDisableAds;
 		Settings.OnGameModeChange -= Settings_OnGameModeChange;
+		AdsManager.CurrentAds.closeAction -= AfterAd;
 	}
 
 	public void ToggleMainMenu ()

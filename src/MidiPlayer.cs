@@ -79,7 +79,7 @@ public class MidiPlayer : MonoBehaviour {
         drumsGui = GameObject.FindObjectOfType<DrumsGUIManager>();
     }
 
-    void Start()
+    void OnEnable()
     {
         Settings.OnBackgroundVolumeChanged += Settings_OnBackgroundVolumeChanged;
         Settings.OnGameModeChange += Settings_OnGameModeChange;
@@ -136,6 +136,7 @@ public class MidiPlayer : MonoBehaviour {
 
         drumList = new List<Drum>();
         time = 0;
+        lastDrum = new Drum(-1, 0);
 
         for (int i = 0; i < midiFile.Tracks.Length; i++)
         {
@@ -159,8 +160,7 @@ public class MidiPlayer : MonoBehaviour {
             }
         }
 
-		// If the file has no Note_Off, lastDrum is whatever it held before, which can be null or a
-		// marker left from an earlier song.
+		// If the file has no Note_Off, the end marker stays at 0, so the song ends with its last note.
 		drumList.Add (lastDrum);
 
         if (playNow)
@@ -343,9 +343,9 @@ public class MidiPlayer : MonoBehaviour {
         source.Play();
         while (BPlay)
         {
-            // Hits fire in list order against the clip's position. If several are due in one
-            // frame, only one fires per frame, so dense passages can lag behind.
-            if (source.time >= drumList[i].TimeStamp)
+            // Hits fire in list order against the clip's position; all that are due fire in the
+            // same frame.
+            while (i < drumList.Count && source.time >= drumList[i].TimeStamp)
             {
                 if (drumList[i].DrumNumber != -1)
                 {

@@ -179,11 +179,8 @@ public class Settings
 		}
 	}
 
-	/// <summary>
-	/// Unlike the other getters, a short array is not reset here and an index beyond it throws.
-	/// </summary>
 	public bool GetBoolValue(SettingsValuesNames settingsValueName) {
-		if (values == null) {
+		if (values == null || values.Length < Settings.settingsPositionsCount) {
 			ResetSettings();
 		}
 		// Anything other than the exact text "true", including null, reads as false.

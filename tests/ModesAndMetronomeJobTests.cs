@@ -126,12 +126,13 @@ namespace Game.Tests
 		public void MetronomeOpensFromSettingsClicksAtTheTempoWithAccentsTapTempoChangesItThenStopsAndCloses()
 		{
 			var run = new PlayerRun();
-			string output = run.Run(Start, "show metronomeOFF", MetronomeOn, "tap metronomeOFF", "wait 3",
+			// Play and stop while the panel still opens: the opening finishes, so close works at the end.
+			string output = run.Run(Start, "show metronomeOFF", MetronomeOn, "tap metronomeOFF", "wait 0.8", "tap play", "tap play", "wait 2.2",
 				"show BackgroundCollider", "show tempoName_Txt",
 				"tap frame_metrumUp", "tap frame_metrumUp", "tap play", "wait 4.2", "show metrumUp_txt",
 				"tap tap_button", "wait 0.4", "tap tap_button", "wait 0.4", "tap tap_button", "wait 0.4", "tap tap_button",
 				"show tempoName_Txt", "wait 3", "show tempoValue_txt", "tap play", "show play", "tap play", "wait 1", "show play",
-				"tap arrow_down_metrumUp", "wait 0.5", "tap arrow_down_metrumUp", "wait 1", "show metrumUp_txt", "wait 2", "show metrumUp_txt",
+				"tap arrow_down_metrumUp", "tap arrow_down_metrumUp", "wait 1.5", "show metrumUp_txt", "wait 2", "show metrumUp_txt",
 				"tap play", "show play", "wait 3", "tap close", "wait 3", "show BackgroundCollider");
 			var segments = SoundsBetweenShows(output);
 
@@ -151,7 +152,8 @@ namespace Game.Tests
 			Assert.All(Gaps(at133), gap => Assert.InRange(gap, 60f / 133 - 0.02f, 60f / 133 + 0.02f));
 			// Play after a stop starts on the bar's first beat.
 			Assert.Equal(new[] { "AkcentMClass", "ClassMet", "AkcentSClass" }, segments[7].Select(s => s.clip));
-			// Down to 3/4, then to 2/4 while playing: every second click is the accent.
+			// Down to 3/4, then at once to 2/4 while playing: one restart, no doubled click, and every second click is the accent.
+			Assert.All(Gaps(segments[8]), gap => Assert.True(gap > 0.3f, string.Join(", ", segments[8])));
 			string[] inTwoFour = segments[9].Select(s => s.clip).ToArray();
 			Assert.Equal(new[] { "AkcentMClass", "ClassMet" }, inTwoFour.Take(2).OrderBy(c => c));
 			Assert.Equal(inTwoFour.Skip(2), inTwoFour.SkipLast(2));

@@ -44,11 +44,11 @@ namespace Game.Tests
 			settings.values[(int)Names.GameMode] = "Jazz";
 			Assert.Equal(Settings.GameMode.FreePlay, settings.GetGameModeValue(Names.GameMode));
 
-			// A short array is reset by the typed getters, but the bool getter reads past it.
+			// A short array (saved by an older version) is reset by every getter.
 			settings.values = new string[3];
 			Assert.Equal(1f, settings.GetFloatValue(Names.BackgroundVolume));
 			settings.values = new string[3];
-			Assert.Throws<IndexOutOfRangeException>(() => settings.GetBoolValue(Names.Headphones));
+			Assert.True(settings.GetBoolValue(Names.Headphones));
 
 			settings.ResetSettings();
 			settings.SetDrumsVolumeValue(0.3f, 16);
@@ -201,17 +201,25 @@ namespace Game.Tests
 			Assert.Equal(new[] { 39, 41 }, notes.Where((n, i) => !drums[i].OpenHiHat));
 			Assert.Equal(2f, drums[4].TimeStamp, 3);
 			Assert.Equal(9.125f, drums.Last().TimeStamp, 3);
+
+			// Notes with no Note_Off: the song ends with its last note, not at the end marker of the file before.
+			File.WriteAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources", "Audio", "NoNoteOff.mid"), Midi(new[] { 36, 37 }, false));
+			midi.Init("Audio/NoNoteOff.mid");
+			drums = midi.GetDrumList();
+			Assert.Equal(new[] { 0, 2, -1 }, drums.Select(d => d.DrumNumber));
+			Assert.True(drums[2].TimeStamp <= drums[1].TimeStamp);
 		}
 
-		/// <summary>A one-track MIDI file at 120 bpm: each note a quarter apart, held a sixteenth.</summary>
-		static byte[] Midi(int[] notes)
+		/// <summary>A one-track MIDI file at 120 bpm: each note a quarter apart, held a sixteenth (or never let go).</summary>
+		static byte[] Midi(int[] notes, bool noteOffs = true)
 		{
 			var track = new List<byte>();
 			for (int i = 0; i < notes.Length; i++)
 			{
-				track.AddRange(i == 0 ? new byte[] { 0 } : new byte[] { 0x82, 0x68 });
+				track.AddRange(i == 0 ? new byte[] { 0 } : noteOffs ? new byte[] { 0x82, 0x68 } : new byte[] { 0x83, 0x60 });
 				track.AddRange(new byte[] { 0x99, (byte)notes[i], 100 });
-				track.AddRange(new byte[] { 0x78, 0x89, (byte)notes[i], 0 });
+				if (noteOffs)
+					track.AddRange(new byte[] { 0x78, 0x89, (byte)notes[i], 0 });
 			}
 			track.AddRange(new byte[] { 0, 0xFF, 0x2F, 0 });
 			var file = new List<byte> { (byte)'M', (byte)'T', (byte)'h', (byte)'d', 0, 0, 0, 6, 0, 0, 0, 1, 0x01, 0xE0 };

@@ -372,7 +372,7 @@ namespace Torvotor.Metronome
                         {
                             // When a banner ad is shown, the top snap is pushed down by
                             // bannerMargin so the button does not sit under the banner.
-                            if (metronome.outsideScene && !GameManager.Instance.Settings.GetBoolValue(Settings.SettingsValuesNames.DisableAds) && AdMobManager.Instance.BannerAdLoaded)
+                            if (!GameManager.Instance.Settings.GetBoolValue(Settings.SettingsValuesNames.DisableAds) && AdMobManager.Instance.BannerAdLoaded)
                             {
                                 objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - 0.8f * metronome.locScale - metronome.bannerMargin, false);
                             }
@@ -382,7 +382,7 @@ namespace Torvotor.Metronome
                             }
                             else
                             {
-                                objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - 0.8f * metronome.locScale - metronome.bannerMargin, false);
+                                objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - 0.8f * metronome.locScale, false);
                             }
                             StartCoroutine(objectSmoothDampCorountine);
                         }
@@ -730,8 +730,8 @@ namespace Torvotor.Metronome
         }
 
         /// <summary>
-        /// This stops every coroutine on this component, including show and hide animations and the
-        /// slider repeat.
+        /// This stops the clicks (Tick and a pending IntervalPlay); show and hide animations and the
+        /// slider repeat run on.
         /// </summary>
         public void StopMusic()
         {
@@ -739,9 +739,8 @@ namespace Torvotor.Metronome
             if (isPlaying)
                 {
                 isPlaying = false;
-                // StopAllCoroutines also stops the smooth-damp and hide sequences, so stopping
-                // playback in the middle of an animation leaves it unfinished.
-                StopAllCoroutines();
+                StopCoroutine("IntervalPlay");
+                StopCoroutine("Tick");
                 for (i = 0; i < audioTab.Length; i++)
                 {
                     audioManager.Stop(audioTab[i]);
@@ -1138,10 +1137,9 @@ namespace Torvotor.Metronome
         {
             if (isPlaying)
             {
-                // StopCoroutine is given a freshly made iterator here. It stops only a coroutine
-                // started with that same instance, so a running Tick is not stopped by this call.
-                StopCoroutine(IntervalPlay());
-                StopCoroutine(Tick());
+                // Tick and IntervalPlay are started by name, so they are stopped by name.
+                StopCoroutine("IntervalPlay");
+                StopCoroutine("Tick");
                 for (i = 0; i < audioTab.Length; i++)
                 {
                     audioManager.Stop(audioTab[i]);
@@ -1155,7 +1153,7 @@ namespace Torvotor.Metronome
 
                 if (opoznienie)
                 {
-                    StartCoroutine(IntervalPlay());
+                    StartCoroutine("IntervalPlay");
                 }
                 else
                 {
@@ -1311,7 +1309,7 @@ namespace Torvotor.Metronome
                 playCheeckBox.IsChecked = false;
             }
             isPlaying = true;
-            StopCoroutine(Tick());
+            StopCoroutine("Tick");
 
             // Times are taken from AudioSettings.dspTime, not Time.time, because PlayScheduled
             // runs on the DSP clock.
@@ -1396,7 +1394,7 @@ namespace Torvotor.Metronome
                 // nextTime advances only one interval even though eight beats were queued. Tick
                 // relies on this offset and adds 7 * interval to get the ninth beat.
                 nextTime += interval;
-                StartCoroutine(Tick());
+                StartCoroutine("Tick");
             }
         }
 

@@ -11,8 +11,8 @@ namespace Torvotor.Percussion.Popups
 			// The hint closes itself at once when the headphones setting is off.
 			if (!GameManager.Instance.Settings.GetBoolValue (Settings.SettingsValuesNames.Headphones))
 				gameObject.SetActive (false);
-
-			UIBaseButton.ButtonClicked += new EventHandler<EventArgs> (UIButtonTouchHandler);
+			else
+				UIBaseButton.ButtonClicked += new EventHandler<EventArgs> (UIButtonTouchHandler);
 		}
 
 		void OnDisable()
