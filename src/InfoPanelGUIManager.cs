@@ -7,7 +7,7 @@ public class InfoPanelGUIManager : MonoBehaviour
         // Positions the panel depending on whether ads are disabled
         if (GameManager.Instance.Settings.GetBoolValue(Settings.SettingsValuesNames.DisableAds))
         {
-            transform.position = new Vector3(0, Settings.OrthographicHeihgt * 0.1f, transform.position.z);
+            transform.position = new Vector3(0, Settings.OrthographicHeight * 0.1f, transform.position.z);
         }
         else
         {

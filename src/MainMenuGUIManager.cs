@@ -420,7 +420,7 @@ public class MainMenuGUIManager : MonoBehaviour
 		// Waits for end of frame so the layout set by the new margins is in place before this
 		// position is written.
 		yield return new WaitForEndOfFrame();
-		obj.position = new Vector3(0, Settings.OrthographicHeihgt * 0.1f, obj.position.z);
+		obj.position = new Vector3(0, Settings.OrthographicHeight * 0.1f, obj.position.z);
 	}
 
 	IEnumerator CheckAd()

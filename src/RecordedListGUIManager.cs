@@ -119,7 +119,7 @@ public class RecordedListGUIManager : PanelResizer
     void AdMobManager_OnBannerLoaded()
     {
         // With a banner, the panel is raised by a tenth of the orthographic height.
-        transform.position = new Vector3(0, Settings.OrthographicHeihgt * 0.1f, transform.transform.position.z);
+        transform.position = new Vector3(0, Settings.OrthographicHeight * 0.1f, transform.transform.position.z);
     }
 
     void UIButtonTouchHandler(object sender, System.EventArgs eventArgs)

@@ -79,8 +79,8 @@ public class Settings
 	/// Full visible height of the main orthographic camera in world units, e.g. orthographicSize 5
 	/// gives 10.
 	/// </summary>
-	public static float  OrthographicHeihgt { get { return 2f * Camera.main.orthographicSize; } }
-	public static float  OrthographicWidth { get { return OrthographicHeihgt * Camera.main.aspect; } }
+	public static float  OrthographicHeight { get { return 2f * Camera.main.orthographicSize; } }
+	public static float  OrthographicWidth { get { return OrthographicHeight * Camera.main.aspect; } }
 
 	public void UIButtonSettingsTickHandler(object sender) {
 		bool check = true;

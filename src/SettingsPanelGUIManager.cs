@@ -106,7 +106,7 @@ public class SettingsPanelGUIManager : MonoBehaviour {
 
 	void Settings_OnDisabledAds () {
 		// With no banner the panel sits one tenth of the visible height above the world origin.
-		transform.position = new Vector3(0, Settings.OrthographicHeihgt * 0.1f, transform.position.z);
+		transform.position = new Vector3(0, Settings.OrthographicHeight * 0.1f, transform.position.z);
 	}
 
 	void AdMobManager_OnBannerLoaded() {

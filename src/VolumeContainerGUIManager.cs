@@ -64,7 +64,7 @@ public class VolumeContainerGUIManager : MonoBehaviour {
 	}
 
 	void Settings_OnDisabledAds () {
-		transform.position = new Vector3(0, Settings.OrthographicHeihgt * 0.1f, transform.position.z);
+		transform.position = new Vector3(0, Settings.OrthographicHeight * 0.1f, transform.position.z);
 	}
 
 	void AdMobManager_OnBannerLoaded() {
