@@ -30,10 +30,10 @@ public class DrumsGUIManager : MonoBehaviour
     Vector3 startDrumsScale;
     Vector3 startDrumsPos;
 
-    private bool advancedVoulmeShowed = false;
+    private bool advancedVolumeShowed = false;
     private Transform advancedVolumeObj;
 
-    private UISettingsButton openHitHat;
+    private UISettingsButton openHiHat;
 
     private MainMenuGUIManager mainMenuGui;
 
@@ -53,15 +53,15 @@ public class DrumsGUIManager : MonoBehaviour
         }
     }
 
-    public bool AdvancedVoulmeShowed
+    public bool AdvancedVolumeShowed
     {
         get
         {
-            return advancedVoulmeShowed;
+            return advancedVolumeShowed;
         }
         set
         {
-            advancedVoulmeShowed = value;
+            advancedVolumeShowed = value;
         }
     }
 
@@ -84,7 +84,7 @@ public class DrumsGUIManager : MonoBehaviour
 
         // Looked up under the parent, so this object must sit beside a UILeftPanel sibling that
         // holds ToggleHiHat.
-        openHitHat = transform.parent.Find("UILeftPanel/ToggleHiHat").GetComponent<UISettingsButton>();
+        openHiHat = transform.parent.Find("UILeftPanel/ToggleHiHat").GetComponent<UISettingsButton>();
 
         mainMenuGui = FindObjectOfType<MainMenuGUIManager>();
         advancedVolumeObj = transform.Find("AdvancedVolumeObject");
@@ -120,7 +120,7 @@ public class DrumsGUIManager : MonoBehaviour
         startDrumsPos = transform.position;
 
         // Restores the saved open hi-hat toggle before the buttons are initialised.
-        openHitHat.IsActive = GameManager.Instance.Settings.GetBoolValue(Settings.SettingsValuesNames.ToggleHiHat);
+        openHiHat.IsActive = GameManager.Instance.Settings.GetBoolValue(Settings.SettingsValuesNames.ToggleHiHat);
 
         InitButtons();
 
@@ -161,7 +161,7 @@ public class DrumsGUIManager : MonoBehaviour
 
     public void OpenHiHatOnPlayingFromFile(bool value)
     {
-        openHitHat.IsActive = value;
+        openHiHat.IsActive = value;
     }
 
     public void AutoDrummerToggleAll(bool state)
@@ -184,43 +184,43 @@ public class DrumsGUIManager : MonoBehaviour
     {
         // Walks every hi-hat child, plate and pedal alike, so both halves always share one open
         // state.
-        foreach (UIDrumHiHatButton drumTranfsorned in GetComponentsInChildren<UIDrumHiHatButton>())
+        foreach (UIDrumHiHatButton drum in GetComponentsInChildren<UIDrumHiHatButton>())
         {
-            drumTranfsorned.IsOpen = value;
-            drumTranfsorned.OpenHitHat(value);
+            drum.IsOpen = value;
+            drum.OpenHiHat(value);
         }
     }
 
     public void ToggleVibrate()
     {
-        foreach (UIDrumButton drumTranfsorned in GetComponentsInChildren<UIDrumButton>())
+        foreach (UIDrumButton drum in GetComponentsInChildren<UIDrumButton>())
         {
             // Flips each pad's own flag rather than setting a shared value, so pads that start out
             // of step stay out of step.
-            drumTranfsorned.VibtareOn = !drumTranfsorned.VibtareOn;
+            drum.VibrateOn = !drum.VibrateOn;
         }
     }
 
     public void ToggleDrumsNames()
     {
-        foreach (UIDrumButton drumTranfsorned in GetComponentsInChildren<UIDrumButton>())
+        foreach (UIDrumButton drum in GetComponentsInChildren<UIDrumButton>())
         {
             // The pedal is left out, so it never shows a name label.
-            if(drumTranfsorned.name != "Pedal_HiHat")
-            drumTranfsorned.NameOn = !drumTranfsorned.NameOn;
+            if(drum.name != "Pedal_HiHat")
+            drum.NameOn = !drum.NameOn;
         }
     }
 
     public void ToggleAdvancedVolume()
     {
-        foreach (UIDrumButton drumTranfsorned in GetComponentsInChildren<UIDrumButton>())
+        foreach (UIDrumButton drum in GetComponentsInChildren<UIDrumButton>())
         {
-            drumTranfsorned.VolumeSliderOn = !drumTranfsorned.VolumeSliderOn;
+            drum.VolumeSliderOn = !drum.VolumeSliderOn;
         }
 
         // The flag and the panel are flipped separately; they only stay matched if both start in
         // step.
-        advancedVoulmeShowed = !advancedVoulmeShowed;
+        advancedVolumeShowed = !advancedVolumeShowed;
 
         advancedVolumeObj.gameObject.SetActive(!advancedVolumeObj.gameObject.activeSelf);
     }
@@ -240,7 +240,7 @@ public class DrumsGUIManager : MonoBehaviour
     {
         // Escape and the close button do nothing unless the volume sliders are showing, and then
         // reopen the main menu.
-        if (advancedVoulmeShowed)
+        if (advancedVolumeShowed)
         {
             ToggleAdvancedVolume();
             mainMenuGui.gameObject.SetActive(true);

@@ -70,7 +70,7 @@ namespace Torvotor.Percussion.GUI
             set { autoDrummerModeActiveButton = value; }
         }
 
-        public bool VibtareOn
+        public bool VibrateOn
         {
             get { return vibrateOn; }
             set { vibrateOn = value; }

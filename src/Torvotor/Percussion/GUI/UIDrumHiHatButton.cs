@@ -68,13 +68,13 @@ namespace Torvotor.Percussion.GUI
             base.Init(openName);
             closedSongID = DrumsManager.LoadSound(closedName);
 
-            OpenHitHat(GameManager.Instance.Settings.GetBoolValue(Settings.SettingsValuesNames.ToggleHiHat));
+            OpenHiHat(GameManager.Instance.Settings.GetBoolValue(Settings.SettingsValuesNames.ToggleHiHat));
         }
 
         /// <summary>
         /// Puts the open or the closed sound and look in use.
         /// </summary>
-        public void OpenHitHat(bool open)
+        public void OpenHiHat(bool open)
         {
             IsOpen = open;
 
