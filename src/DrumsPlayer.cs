@@ -121,10 +121,10 @@ public class DrumsPlayer : MonoBehaviour
         // A missing file yields an empty list, so playback ends at once and resets the timer.
         if (File.Exists(Application.persistentDataPath + "/DrumSongs/" + songName + ".data"))
         {
-            BinaryFormatter binaryFormater = new BinaryFormatter();
-            binaryFormater.Binder = new DrumSongBinder();
+            BinaryFormatter binaryFormatter = new BinaryFormatter();
+            binaryFormatter.Binder = new DrumSongBinder();
             using (FileStream fileStream = File.Open(Application.persistentDataPath + "/DrumSongs/" + songName + ".data", FileMode.Open))
-                drumsList = (List<Drum>)binaryFormater.Deserialize(fileStream);
+                drumsList = (List<Drum>)binaryFormatter.Deserialize(fileStream);
         }
         return drumsList;
     }

@@ -45,7 +45,7 @@ public class MainMenuGUIManager : MonoBehaviour
 	ExitPopup exitPopup;
 	RecordEndPopup recordPopup;
 	DrumsPlayer drumsPlayer;
-	Torvotor.Percussion.SplashController splaschController;
+	Torvotor.Percussion.SplashController splashController;
 	MidiPlayer midiPlayer;
 	/// <summary>
 	/// Looked up lazily, since callers may need it before Start has run.
@@ -90,7 +90,7 @@ public class MainMenuGUIManager : MonoBehaviour
 		gameController = FindObjectOfType<GameController>();
 		exitPopup = FindObjectOfType<ExitPopup>();
 		recordPopup = FindObjectOfType<RecordEndPopup>();
-		splaschController = FindObjectOfType<Torvotor.Percussion.SplashController>();
+		splashController = FindObjectOfType<Torvotor.Percussion.SplashController>();
 		mainMenu = transform.Find("UIMainMenu");
 		settingsPanel = mainMenu.Find("UISettingsButton/SettingsPanel");
 		modePanel = mainMenu.Find("UIModeButton/ModePanel");
@@ -435,7 +435,7 @@ public class MainMenuGUIManager : MonoBehaviour
 	{
 		// Waits frame by frame while the splash screen is visible, then delays 2 s before starting
 		// the riff.
-		if (splaschController != null && splaschController.Container.gameObject.activeSelf) {
+		if (splashController != null && splashController.Container.gameObject.activeSelf) {
 			yield return null;
 			StartCoroutine ("MidiInterval");
 		}

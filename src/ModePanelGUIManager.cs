@@ -19,16 +19,16 @@ public class ModePanelGUIManager : MonoBehaviour {
     MidiPlayer midiPlayer;
     DrumsPlayer drumsPlayer;
 
-    Transform modeCnavas;
+    Transform modeCanvas;
     Transform ModeCanvas
     {
         get
         {
-            if (modeCnavas == null)
+            if (modeCanvas == null)
             {
-                modeCnavas = transform.Find("Canvas");
+                modeCanvas = transform.Find("Canvas");
             }
-            return modeCnavas;
+            return modeCanvas;
         }
     }
 
@@ -202,7 +202,7 @@ public class ModePanelGUIManager : MonoBehaviour {
                 ToggleDemoSongMode();
                 break;
             case Settings.GameMode.AutoDrummer:
-                ToggleAutoDrummeMode();
+                ToggleAutoDrummerMode();
                 break;
         }
     }
@@ -229,7 +229,7 @@ public class ModePanelGUIManager : MonoBehaviour {
         }
     }
 
-    private void ToggleAutoDrummeMode()
+    private void ToggleAutoDrummerMode()
     {
         if (!AutoDrummerButton.IsActive)
         {

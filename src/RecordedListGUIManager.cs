@@ -98,7 +98,7 @@ public class RecordedListGUIManager : PanelResizer
     {
         // The rows are rebuilt from SongsManager each time the list is enabled, so they are
         // cleared here to avoid duplicates.
-        ResetContetnt();
+        ResetContent();
 
         Settings.OnDisabledAds -= Settings_OnDisabledAds;
         UIBaseButton.ButtonClicked -= UIButtonTouchHandler;
@@ -237,7 +237,7 @@ public class RecordedListGUIManager : PanelResizer
         leftPanel.PlaySong();
     }
 
-    void ResetContetnt()
+    void ResetContent()
     {
         for (int i = 0; i < Content.childCount; i++)
         {

@@ -66,7 +66,7 @@ public class SettingsPanelGUIManager : MonoBehaviour {
 		AdMobManager.OnBannerLoaded += AdMobManager_OnBannerLoaded;
 		Settings.OnDisabledAds += Settings_OnDisabledAds;
 
-		TempoSlider.OnSliderRelaese += TempoSlider_OnSliderRelaese;
+		TempoSlider.OnSliderRelease += TempoSlider_OnSliderRelease;
 		// Restores the saved tempo each time the panel is shown.
 		TempoSlider.value = GameManager.Instance.Settings.GetIntValue(Settings.SettingsValuesNames.MetronomeTempo);
 		TempoText.text = TempoSlider.value.ToString();
@@ -79,7 +79,7 @@ public class SettingsPanelGUIManager : MonoBehaviour {
 		AdMobManager.OnBannerLoaded -= AdMobManager_OnBannerLoaded;
 		Settings.OnDisabledAds -= Settings_OnDisabledAds;
 
-		TempoSlider.OnSliderRelaese -= TempoSlider_OnSliderRelaese;
+		TempoSlider.OnSliderRelease -= TempoSlider_OnSliderRelease;
 	}
 
 	public void UIButtonTouchHandler(object sender, System.EventArgs eventArgs) {
@@ -125,7 +125,7 @@ public class SettingsPanelGUIManager : MonoBehaviour {
 		TempoText.text = value.ToString();
 	}
 
-	void TempoSlider_OnSliderRelaese() {
+	void TempoSlider_OnSliderRelease() {
 		// The slider value is truncated to a whole number before it is saved as the tempo.
 		GameManager.Instance.Settings.SetValue(Settings.SettingsValuesNames.MetronomeTempo, (int)TempoSlider.value);
 		if ( !object.ReferenceEquals(metronome, null) ) {

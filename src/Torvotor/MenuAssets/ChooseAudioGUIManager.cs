@@ -25,7 +25,7 @@ namespace Torvotor.MenuAssets
             for (SoundNames arrangement = FIRST_ARRANGEMENT; arrangement <= LAST_ARRANGEMENT; arrangement++)
             {
                 Transform button = transform.Find("Canvas/" + arrangement);
-                button.GetComponentInChildren<Text>().text = Constants.GetArragmentName(arrangement);
+                button.GetComponentInChildren<Text>().text = Constants.GetArrangementName(arrangement);
                 arrangementButtons.Add(button.GetComponent<UIBaseButton>(), arrangement);
             }
         }

@@ -10,13 +10,13 @@ namespace Torvotor.TorvotorGUI
     public class GUISlider : Slider, IPointerUpHandler
     {
         public delegate void SliderRelease();
-        public event SliderRelease OnSliderRelaese;
+        public event SliderRelease OnSliderRelease;
 
         public void OnPointerUp(PointerEventData eventData)
         {
-            if (OnSliderRelaese != null)
+            if (OnSliderRelease != null)
             {
-                OnSliderRelaese();
+                OnSliderRelease();
             }
         }
     }

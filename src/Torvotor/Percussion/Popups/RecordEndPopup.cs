@@ -210,7 +210,7 @@ namespace Torvotor.Percussion.Popups
 		#region User-defined Private Functions
 
 
-		void TrySaveFIle()
+		void TrySaveFile()
 		{
 			if (SongName.text != string.Empty) {
 				// Names over 17 characters are rejected; exactly 17 is allowed.
@@ -276,7 +276,7 @@ namespace Torvotor.Percussion.Popups
 			UIBaseButton button = (UIBaseButton)sender;
 			switch (button.buttonClickAction) {
 				case GUIModel.GuiActions.RecordOK:
-					TrySaveFIle ();
+					TrySaveFile ();
 					break;
 
 				// Cancel does not close at once; it opens the confirmation so a recording is not

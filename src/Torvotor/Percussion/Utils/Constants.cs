@@ -36,38 +36,38 @@ namespace Torvotor.Percussion.Utils
             public const string SPLASHSCREEN = "SplashScreen";
         }
 
-        public static string GetArragmentName(SoundNames soundName)
+        public static string GetArrangementName(SoundNames soundName)
         {
             // Any sound not listed in the switch gets an empty title.
-            string arragmentName = string.Empty;
+            string arrangementName = string.Empty;
             switch (soundName)
             {
                 case SoundNames._5CentsBack:
-                    arragmentName = "5 Cents Back!";
+                    arrangementName = "5 Cents Back!";
                     break;
                 case SoundNames._90SecondsOfFunk:
-                    arragmentName = "90 Seconds Of Funk";
+                    arrangementName = "90 Seconds Of Funk";
                     break;
                 case SoundNames.AcousticRock:
-                    arragmentName = "Acoustic Rock";
+                    arrangementName = "Acoustic Rock";
                     break;
                 case SoundNames.BustinLooseWLead:
-                    arragmentName = "Bustin Loose W Lead";
+                    arrangementName = "Bustin Loose W Lead";
                     break;
                 case SoundNames.KeepItReal:
-                    arragmentName = "Keep It Real";
+                    arrangementName = "Keep It Real";
                     break;
                 case SoundNames.LineOfFire:
-                    arragmentName = "Line Of Fire";
+                    arrangementName = "Line Of Fire";
                     break;
                 case SoundNames.MarathonMan:
-                    arragmentName = "Marathon Man";
+                    arrangementName = "Marathon Man";
                     break;
                 case SoundNames.ModernRock2:
-                    arragmentName = "Modern Rock 2";
+                    arrangementName = "Modern Rock 2";
                     break;
             }
-            return arragmentName;
+            return arrangementName;
         }
 
     }

@@ -17,7 +17,7 @@ namespace Torvotor.Percussion.Utils
 
         private const string DINO_LINK = "https://play.google.com/store/apps/details?id=pl.torvotor.dinothebeast";
         private const string LION_LINK = "https://play.google.com/store/apps/details?id=pl.torvotor.lion";
-        private const string ELECTICT_GUITAR_LINK = "https://play.google.com/store/apps/details?id=pl.torvotor.electricguitar";
+        private const string ELECTRIC_GUITAR_LINK = "https://play.google.com/store/apps/details?id=pl.torvotor.electricguitar";
         private const string CLASSIC_GUITAR_LINK = "https://play.google.com/store/apps/details?id=pl.torvotor.classicguitar";
         private const string ELECTRONIC_DRUMS_LINK = "https://play.google.com/store/apps/details?id=pl.torvotor.electronicdrums";
 
@@ -34,7 +34,7 @@ namespace Torvotor.Percussion.Utils
                 case App.LION:
                     return LION_LINK;
                 case App.ELECTRICT_GUITAR:
-                    return ELECTICT_GUITAR_LINK;
+                    return ELECTRIC_GUITAR_LINK;
                 case App.CLASSIC_GUITAR:
                     return CLASSIC_GUITAR_LINK;
                 case App.ELECTRONIC_DRUMS:

@@ -30,7 +30,7 @@ namespace Torvotor.Percussion.Utils {
         }
 
         private List<Drum> recordedData = new List<Drum>();
-        private float lastActiontime;
+        private float lastActionTime;
 
         /// <summary>
         /// Searched in the scene on every access, so StartRecording and Dispose both need a
@@ -77,7 +77,7 @@ namespace Torvotor.Percussion.Utils {
         {
             // Reset so that the first hit's delay counts from this call, also when resuming after
             // a pause.
-            lastActiontime = Time.time;
+            lastActionTime = Time.time;
             IsRecording = true;
 
             // A paused take keeps its hits and continues. Otherwise the new take starts empty.
@@ -123,19 +123,19 @@ namespace Torvotor.Percussion.Utils {
         {
             // The snare and hi-hat Drum constructors take the delay in different positions: third
             // for snare, second for hi-hat.
-            recordedData.Add(new Drum(ID, rimShot, (Time.time - lastActiontime)));
-            lastActiontime = Time.time;
+            recordedData.Add(new Drum(ID, rimShot, (Time.time - lastActionTime)));
+            lastActionTime = Time.time;
             
         }
         public void KeyPressedHiHat(int ID, bool openHiHat)
         {
-            recordedData.Add(new Drum(ID, Time.time - lastActiontime, openHiHat));
-            lastActiontime = Time.time;
+            recordedData.Add(new Drum(ID, Time.time - lastActionTime, openHiHat));
+            lastActionTime = Time.time;
         }
         public void KeyPressed(int ID)
         {
-            recordedData.Add(new Drum(ID, Time.time - lastActiontime));
-            lastActiontime = Time.time;
+            recordedData.Add(new Drum(ID, Time.time - lastActionTime));
+            lastActionTime = Time.time;
         }
 
         /// <summary>
