@@ -6,7 +6,7 @@ namespace Torvotor.GUI
 {
     /// <summary>
     /// The metronome's button. It reports its own press and release gestures as PressEvent and
-    /// RealaseEvent, keeps its GUIButtonState in step with the touch and, when IsScalable, grows
+    /// ReleaseEvent, keeps its GUIButtonState in step with the touch and, when IsScalable, grows
     /// while it is held.
     /// </summary>
     [RequireComponent(typeof(PressGesture))]
@@ -19,7 +19,7 @@ namespace Torvotor.GUI
         const float PRESSED_SCALE = 1.2f;
 
         public event EventHandler PressEvent;
-        public event EventHandler RealaseEvent;
+        public event EventHandler ReleaseEvent;
 
         protected PressGesture pressGesture;
         protected ReleaseGesture releaseGesture;
@@ -93,16 +93,16 @@ namespace Torvotor.GUI
         }
 
         /// <summary>
-        /// The size is restored before RealaseEvent, so its handlers see and set the base size.
+        /// The size is restored before ReleaseEvent, so its handlers see and set the base size.
         /// </summary>
         void ReleasedListener(object sender, EventArgs e)
         {
             state = GUIButtonState.ENABLED;
             RestoreScale();
 
-            if (RealaseEvent != null)
+            if (ReleaseEvent != null)
             {
-                RealaseEvent(this, e);
+                ReleaseEvent(this, e);
             }
         }
 

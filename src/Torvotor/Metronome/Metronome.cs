@@ -39,7 +39,7 @@ namespace Torvotor.Metronome
 
         #region Variables
 
-        public IEnumerator objectSmoothDampCorountine;
+        public IEnumerator objectSmoothDampCoroutine;
         [HideInInspector]
         public Vector3 MIN_SCALE = new Vector3(0.01f, 0.01f, 1);
 
@@ -270,16 +270,16 @@ namespace Torvotor.Metronome
         /// </summary>
         private void AdMobManager_OnBannerLoaded()
         {
-            float bannerHegithWorld = AdMobManager.Instance.GetBannerHeightMainCameraUnits();
+            float bannerHeightWorld = AdMobManager.Instance.GetBannerHeightMainCameraUnits();
             // Kept so the ad-free layout can move the switch back up by the same amount.
-            bannerMargin = bannerHegithWorld;
-            metronomeGUI.transform.position = new Vector3(0, -bannerHegithWorld / 2f, metronomeGUI.transform.position.z);
+            bannerMargin = bannerHeightWorld;
+            metronomeGUI.transform.position = new Vector3(0, -bannerHeightWorld / 2f, metronomeGUI.transform.position.z);
 
             tapVolumeSide.localScale = tapVolumeSideBaseScale * 0.95f;
             playMeterSide.localScale = playMeterSideBaseScale * 0.95f;
 
             // The close button drops by the full banner height to stay clear of it.
-            closeSide.localPosition = new Vector3(closeSideBasePos.x, closeSideBasePos.y - bannerHegithWorld, closeSideBasePos.z);
+            closeSide.localPosition = new Vector3(closeSideBasePos.x, closeSideBasePos.y - bannerHeightWorld, closeSideBasePos.z);
             closeSide.localScale = closeSideBaseScale * 0.95f;
 
             if (settings.GetBoolValue(MetronomeSettings.SettingsValuesNames.BeforemetOFFtap))
@@ -389,8 +389,8 @@ namespace Torvotor.Metronome
             // Stops within 0.01 units of the target; then the final position is saved to settings.
             if (Mathf.Abs(difference) >= 0.01f)
             {
-                objectSmoothDampCorountine = CameraSmoothDampToSettingsPosition(targetObject, position, transformX);
-                StartCoroutine(objectSmoothDampCorountine);
+                objectSmoothDampCoroutine = CameraSmoothDampToSettingsPosition(targetObject, position, transformX);
+                StartCoroutine(objectSmoothDampCoroutine);
                 cou = true;
             }
             else
@@ -400,7 +400,7 @@ namespace Torvotor.Metronome
                 // cou is always false on this path since each call sets it only when it recurses.
                 if (cou)
                 {
-                    StopCoroutine(objectSmoothDampCorountine);
+                    StopCoroutine(objectSmoothDampCoroutine);
                 }
                 metOFFmove = false;
             }
@@ -437,14 +437,14 @@ namespace Torvotor.Metronome
             // not save the position.
             if (Mathf.Abs(differenceX) >= 0.01f || Mathf.Abs(differenceY) >= 0.01f)
             {
-                objectSmoothDampCorountine = CameraSmoothDampToSettingsPosition(targetObject, positionX, positionY);
-                StartCoroutine(objectSmoothDampCorountine);
+                objectSmoothDampCoroutine = CameraSmoothDampToSettingsPosition(targetObject, positionX, positionY);
+                StartCoroutine(objectSmoothDampCoroutine);
             }
             else
             {
                 if (metOFFMoved)
                 {
-                    StopCoroutine(objectSmoothDampCorountine);
+                    StopCoroutine(objectSmoothDampCoroutine);
                 }
                 metOFFmove = false;
             }

@@ -52,8 +52,8 @@ namespace Torvotor.Metronome
 
         Metronome metronome;
         IEnumerator coroutineSliderChange;
-        IEnumerator coroutineMeternomeMove;
-        IEnumerator objectSmoothDampCorountine;
+        IEnumerator coroutineMetronomeMove;
+        IEnumerator objectSmoothDampCoroutine;
 
         //dźwięki
         SoundNames soundOfMet,
@@ -91,7 +91,7 @@ namespace Torvotor.Metronome
         /// i is a field shared by every loop and is also read by Play's single-click path.
         /// </summary>
         int i, j, metrumUp = 2, metrumDown = 4, metrumCounter = 1, additionalCounter, additionalCounter2;
-        bool firstTap = true, whichClick = true, coroutineSliderOnOff, allowToChangeTempo = true, meteromeMov, PanMetOFF, allowToCloseClick;
+        bool firstTap = true, whichClick = true, coroutineSliderOnOff, allowToChangeTempo = true, metronomeMoving, PanMetOFF, allowToCloseClick;
         double delayFinal, clickOne, clickTwo, delay;
 
         string[] tempoNames = new string[10] { "Larghissimo ", "Grave", "Lento", "Larghetto", "Adagio", "Andante", "Moderato", "Allegro", "Presto", "Prestissimo" };
@@ -219,7 +219,7 @@ namespace Torvotor.Metronome
             }
         }
 
-        GUICheckBox playCheeckBox
+        GUICheckBox playCheckBox
         {
             get
             {
@@ -257,7 +257,7 @@ namespace Torvotor.Metronome
             }
         }
 
-        private void ChangeandSaveMetrum()
+        private void ShowMetrum()
         {
             metrumUpTxt.text = metrumUp.ToString();
             metrumDownTxt.text = metrumDown.ToString();
@@ -342,9 +342,9 @@ namespace Torvotor.Metronome
         {
             if (allowToMetronomeShow)
             {
-                if (meteromeMov)
+                if (metronomeMoving)
                 {
-                    StopCoroutine(coroutineMeternomeMove);
+                    StopCoroutine(coroutineMetronomeMove);
                 }
 
                 if (PanMetOFF)
@@ -374,29 +374,29 @@ namespace Torvotor.Metronome
                             // bannerMargin so the button does not sit under the banner.
                             if (!GameManager.Instance.Settings.GetBoolValue(Settings.SettingsValuesNames.DisableAds) && AdMobManager.Instance.BannerAdLoaded)
                             {
-                                objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - 0.8f * metronome.locScale - metronome.bannerMargin, false);
+                                objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - 0.8f * metronome.locScale - metronome.bannerMargin, false);
                             }
                             else if (metronome.outsideScene)
                             {
-                                objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y, false);
+                                objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y, false);
                             }
                             else
                             {
-                                objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - 0.8f * metronome.locScale, false);
+                                objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - 0.8f * metronome.locScale, false);
                             }
-                            StartCoroutine(objectSmoothDampCorountine);
+                            StartCoroutine(objectSmoothDampCoroutine);
                         }
                         else
                         {
                             if (metronome.outsideScene)
                             {
-                                objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).y, false);
+                                objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).y, false);
                             }
                             else
                             {
-                                objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).y + 0.8f * metronome.locScale, false);
+                                objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).y + 0.8f * metronome.locScale, false);
                             }
-                            StartCoroutine(objectSmoothDampCorountine);
+                            StartCoroutine(objectSmoothDampCoroutine);
                         }
 
                     }
@@ -411,17 +411,17 @@ namespace Torvotor.Metronome
                                 // banner.
                                 if (metronome.metronomOFF.localPosition.y > Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - metronome.bannerMargin - 0.8f * metronome.locScale)
                                 {
-                                    objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0)).x - 0.8f * metronome.locScale, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - 0.8f * metronome.locScale - metronome.bannerMargin);
+                                    objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0)).x - 0.8f * metronome.locScale, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - 0.8f * metronome.locScale - metronome.bannerMargin);
                                 }
                                 else
                                 {
                                     if (metronome.outsideScene)
                                     {
-                                        objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0)).x, true);
+                                        objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0)).x, true);
                                     }
                                     else
                                     {
-                                        objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0)).x - 0.8f * metronome.locScale, true);
+                                        objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0)).x - 0.8f * metronome.locScale, true);
                                     }
 
                                 }
@@ -430,14 +430,14 @@ namespace Torvotor.Metronome
                             {
                                 if (metronome.outsideScene)
                                 {
-                                    objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0)).x, true);
+                                    objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0)).x, true);
                                 }
                                 else
                                 {
-                                    objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0)).x - 0.8f * metronome.locScale, true);
+                                    objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0)).x - 0.8f * metronome.locScale, true);
                                 }
                             }
-                            StartCoroutine(objectSmoothDampCorountine);
+                            StartCoroutine(objectSmoothDampCoroutine);
                         }
                         else
                         {
@@ -445,17 +445,17 @@ namespace Torvotor.Metronome
                             {
                                 if (metronome.metronomOFF.localPosition.y > Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - metronome.bannerMargin - 0.8f * metronome.locScale)
                                 {
-                                    objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).x + 0.8f * metronome.locScale, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - 0.8f * metronome.locScale - metronome.bannerMargin);
+                                    objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).x + 0.8f * metronome.locScale, Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - 0.8f * metronome.locScale - metronome.bannerMargin);
                                 }
                                 else
                                 {
                                     if (metronome.outsideScene)
                                     {
-                                        objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).x, true);
+                                        objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).x, true);
                                     }
                                     else
                                     {
-                                        objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).x + 0.8f * metronome.locScale, true);
+                                        objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).x + 0.8f * metronome.locScale, true);
                                     }
                                 }
                             }
@@ -463,14 +463,14 @@ namespace Torvotor.Metronome
                             {
                                 if (metronome.outsideScene)
                                 {
-                                    objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).x, true);
+                                    objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).x, true);
                                 }
                                 else
                                 {
-                                    objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).x + 0.8f * metronome.locScale, true);
+                                    objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, Camera.main.ScreenToWorldPoint(new Vector3(0, 0)).x + 0.8f * metronome.locScale, true);
                                 }
                             }
-                            StartCoroutine(objectSmoothDampCorountine);
+                            StartCoroutine(objectSmoothDampCoroutine);
                         }
                     }
                 }
@@ -494,11 +494,11 @@ namespace Torvotor.Metronome
 
                         if (isPlaying)
                         {
-                            playCheeckBox.IsChecked = false;
+                            playCheckBox.IsChecked = false;
                         }
                         else
                         {
-                            playCheeckBox.IsChecked = true;
+                            playCheckBox.IsChecked = true;
                         }
                     }
                 }
@@ -506,7 +506,7 @@ namespace Torvotor.Metronome
                 // panel opens, clears it again.
                 PanMetOFF = false;
                 metronome.metOFFmove = true;
-                meteromeMov = false;
+                metronomeMoving = false;
             }
         }
 
@@ -523,10 +523,10 @@ namespace Torvotor.Metronome
                 {
                     metronome.tmpMetOFFPosition = metronome.metronomOFF.localPosition;
                     MetOFF_LongPressScript script = gesture.GetComponent<MetOFF_LongPressScript>();
-                    coroutineMeternomeMove = MeternomeMove(script);
-                    StartCoroutine(coroutineMeternomeMove);
+                    coroutineMetronomeMove = MetronomeMove(script);
+                    StartCoroutine(coroutineMetronomeMove);
                     metronome.metronomOFF.localScale += new Vector3(0.2f, 0.2f);
-                    meteromeMov = true;
+                    metronomeMoving = true;
                     // The first drag clears BeforemetOFFtap, so the last saved position is used
                     // from then on instead of the close-button position.
                     settings.SetValue(MetronomeSettings.SettingsValuesNames.BeforemetOFFtap, false);
@@ -538,7 +538,7 @@ namespace Torvotor.Metronome
         {
             if (allowToMetronomeShow)
             {
-                if (meteromeMov)
+                if (metronomeMoving)
                 {
                     PanMetOFF = true;
                     metronome.metOFFmove = true;
@@ -735,7 +735,7 @@ namespace Torvotor.Metronome
         /// </summary>
         public void StopMusic()
         {
-            playCheeckBox.IsChecked = false;
+            playCheckBox.IsChecked = false;
             if (isPlaying)
                 {
                 isPlaying = false;
@@ -793,46 +793,46 @@ namespace Torvotor.Metronome
 
         public void OnEnable()
         {
-            tapButton.RealaseEvent += TapButtonEvent;
-            arrowDownTempoButton.RealaseEvent += ArrowDownTempoButtonEvent;
-            arrowUpTempoButton.RealaseEvent += ArrowUpTempoButtonEvent;
-            minusButton.RealaseEvent += MinusButtonEvent;
-            plusButton.RealaseEvent += PlusButtonEvent;
-            frameMetrumDownButton.RealaseEvent += FrameMetrumDownButtonEvent;
-            frameMetrumUpButton.RealaseEvent += FrameMetrumUpButtonEvent;
-            arrowDownMetrumDownButton.RealaseEvent += ArrowDownMetrumDownButtonEvent;
-            arrowUpMetrumDownButton.RealaseEvent += ArrowUpMetrumDownButtonEvent;
-            arrowDownMetrumUpButton.RealaseEvent += ArrowDownMetrumUpButtonEvent;
-            arrowUpMetrumUpButton.RealaseEvent += ArrowUpMetrumUpButtonEvent;
-            changeMusicMetronomeButton.RealaseEvent += ChangeMusicMetronomeButtonEvent;
-            changeMusicBellButton.RealaseEvent += ChangeMusicBellButtonEvent;
-            changeMusicWoodButton.RealaseEvent += ChangeMusicWoodButtonEvent;
-            playButton.RealaseEvent += PlayButtonEvent;
-            metronomeOFFButton.RealaseEvent += MetronomeOFFButtonEvent;
-            closeButton.RealaseEvent += CloseButtonEvent;
-            playCheeckBox.PressEvent += playCheeckBox_PressEvent;
+            tapButton.ReleaseEvent += TapButtonEvent;
+            arrowDownTempoButton.ReleaseEvent += ArrowDownTempoButtonEvent;
+            arrowUpTempoButton.ReleaseEvent += ArrowUpTempoButtonEvent;
+            minusButton.ReleaseEvent += MinusButtonEvent;
+            plusButton.ReleaseEvent += PlusButtonEvent;
+            frameMetrumDownButton.ReleaseEvent += FrameMetrumDownButtonEvent;
+            frameMetrumUpButton.ReleaseEvent += FrameMetrumUpButtonEvent;
+            arrowDownMetrumDownButton.ReleaseEvent += ArrowDownMetrumDownButtonEvent;
+            arrowUpMetrumDownButton.ReleaseEvent += ArrowUpMetrumDownButtonEvent;
+            arrowDownMetrumUpButton.ReleaseEvent += ArrowDownMetrumUpButtonEvent;
+            arrowUpMetrumUpButton.ReleaseEvent += ArrowUpMetrumUpButtonEvent;
+            changeMusicMetronomeButton.ReleaseEvent += ChangeMusicMetronomeButtonEvent;
+            changeMusicBellButton.ReleaseEvent += ChangeMusicBellButtonEvent;
+            changeMusicWoodButton.ReleaseEvent += ChangeMusicWoodButtonEvent;
+            playButton.ReleaseEvent += PlayButtonEvent;
+            metronomeOFFButton.ReleaseEvent += MetronomeOFFButtonEvent;
+            closeButton.ReleaseEvent += CloseButtonEvent;
+            playCheckBox.PressEvent += playCheckBox_PressEvent;
         }
 
         public void OnDisable()
         {
-            tapButton.RealaseEvent -= TapButtonEvent;
-            arrowDownTempoButton.RealaseEvent -= ArrowDownTempoButtonEvent;
-            arrowUpTempoButton.RealaseEvent -= ArrowUpTempoButtonEvent;
-            minusButton.RealaseEvent -= MinusButtonEvent;
-            plusButton.RealaseEvent -= PlusButtonEvent;
-            frameMetrumDownButton.RealaseEvent -= FrameMetrumDownButtonEvent;
-            frameMetrumUpButton.RealaseEvent -= FrameMetrumUpButtonEvent;
-            arrowDownMetrumDownButton.RealaseEvent -= ArrowDownMetrumDownButtonEvent;
-            arrowUpMetrumDownButton.RealaseEvent -= ArrowUpMetrumDownButtonEvent;
-            arrowDownMetrumUpButton.RealaseEvent -= ArrowDownMetrumUpButtonEvent;
-            arrowUpMetrumUpButton.RealaseEvent -= ArrowUpMetrumUpButtonEvent;
-            changeMusicMetronomeButton.RealaseEvent -= ChangeMusicMetronomeButtonEvent;
-            changeMusicBellButton.RealaseEvent -= ChangeMusicBellButtonEvent;
-            changeMusicWoodButton.RealaseEvent -= ChangeMusicWoodButtonEvent;
-            playButton.RealaseEvent -= PlayButtonEvent;
-            metronomeOFFButton.RealaseEvent -= MetronomeOFFButtonEvent;
-            closeButton.RealaseEvent -= CloseButtonEvent;
-            playCheeckBox.PressEvent -= playCheeckBox_PressEvent;
+            tapButton.ReleaseEvent -= TapButtonEvent;
+            arrowDownTempoButton.ReleaseEvent -= ArrowDownTempoButtonEvent;
+            arrowUpTempoButton.ReleaseEvent -= ArrowUpTempoButtonEvent;
+            minusButton.ReleaseEvent -= MinusButtonEvent;
+            plusButton.ReleaseEvent -= PlusButtonEvent;
+            frameMetrumDownButton.ReleaseEvent -= FrameMetrumDownButtonEvent;
+            frameMetrumUpButton.ReleaseEvent -= FrameMetrumUpButtonEvent;
+            arrowDownMetrumDownButton.ReleaseEvent -= ArrowDownMetrumDownButtonEvent;
+            arrowUpMetrumDownButton.ReleaseEvent -= ArrowUpMetrumDownButtonEvent;
+            arrowDownMetrumUpButton.ReleaseEvent -= ArrowDownMetrumUpButtonEvent;
+            arrowUpMetrumUpButton.ReleaseEvent -= ArrowUpMetrumUpButtonEvent;
+            changeMusicMetronomeButton.ReleaseEvent -= ChangeMusicMetronomeButtonEvent;
+            changeMusicBellButton.ReleaseEvent -= ChangeMusicBellButtonEvent;
+            changeMusicWoodButton.ReleaseEvent -= ChangeMusicWoodButtonEvent;
+            playButton.ReleaseEvent -= PlayButtonEvent;
+            metronomeOFFButton.ReleaseEvent -= MetronomeOFFButtonEvent;
+            closeButton.ReleaseEvent -= CloseButtonEvent;
+            playCheckBox.PressEvent -= playCheckBox_PressEvent;
 
             StopMusic();
         }
@@ -854,7 +854,7 @@ namespace Torvotor.Metronome
             aktualnieGrany = soundOfMet;
             metrumUpTxt.text = metrumUp.ToString();
             metrumDownTxt.text = metrumDown.ToString();
-            playCheeckBox.IsChecked = true;
+            playCheckBox.IsChecked = true;
         }
 
         void Update()
@@ -867,9 +867,9 @@ namespace Torvotor.Metronome
             }
         }
 
-        void playCheeckBox_PressEvent(object sender, System.EventArgs e)
+        void playCheckBox_PressEvent(object sender, System.EventArgs e)
         {
-            playCheeckBox.IsChecked = !playCheeckBox.IsChecked;
+            playCheckBox.IsChecked = !playCheckBox.IsChecked;
         }
 
         void ArrowDownTempoButtonEvent(object sender, System.EventArgs e)
@@ -915,7 +915,7 @@ namespace Torvotor.Metronome
             }
             settings.SetValue(MetronomeSettings.SettingsValuesNames.MetronomeMetrumDown, metrumDown);
             settings.SetValue(MetronomeSettings.SettingsValuesNames.MetronomeMetrumUp, metrumCounter);
-            ChangeandSaveMetrum();
+            ShowMetrum();
         }
 
         /// <summary>
@@ -941,7 +941,7 @@ namespace Torvotor.Metronome
             Reload(true);
 
             settings.SetValue(MetronomeSettings.SettingsValuesNames.MetronomeMetrumUp, metrumCounter);
-            ChangeandSaveMetrum();
+            ShowMetrum();
         }
 
         void ArrowDownMetrumDownButtonEvent(object sender, System.EventArgs e)
@@ -958,14 +958,14 @@ namespace Torvotor.Metronome
             }
             settings.SetValue(MetronomeSettings.SettingsValuesNames.MetronomeMetrumDown, metrumDown);
             settings.SetValue(MetronomeSettings.SettingsValuesNames.MetronomeMetrumUp, metrumCounter);
-            ChangeandSaveMetrum();
+            ShowMetrum();
         }
 
         void ArrowUpMetrumDownButtonEvent(object sender, System.EventArgs e)
         {
             metrumDown = 8;
             settings.SetValue(MetronomeSettings.SettingsValuesNames.MetronomeMetrumDown, metrumDown);
-            ChangeandSaveMetrum();
+            ShowMetrum();
         }
 
         /// <summary>
@@ -981,7 +981,7 @@ namespace Torvotor.Metronome
             }
             MetrumSwitch(metrumCounter);
             settings.SetValue(MetronomeSettings.SettingsValuesNames.MetronomeMetrumUp, metrumCounter);
-            ChangeandSaveMetrum();
+            ShowMetrum();
         }
 
         void ArrowUpMetrumUpButtonEvent(object sender, System.EventArgs e)
@@ -1003,7 +1003,7 @@ namespace Torvotor.Metronome
             }
             MetrumSwitch(metrumCounter);
             settings.SetValue(MetronomeSettings.SettingsValuesNames.MetronomeMetrumUp, metrumCounter);
-            ChangeandSaveMetrum();
+            ShowMetrum();
         }
 
         void ChangeMusicMetronomeButtonEvent(object sender, System.EventArgs e)
@@ -1277,8 +1277,8 @@ namespace Torvotor.Metronome
         {
             LoadSettings();
             StartCoroutine(WaitForMetOFFMove());
-            objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, metronome.closeSide.localPosition.x, metronome.closeSide.localPosition.y);
-            StartCoroutine(objectSmoothDampCorountine);
+            objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, metronome.closeSide.localPosition.x, metronome.closeSide.localPosition.y);
+            StartCoroutine(objectSmoothDampCoroutine);
             metronome.backgroundCollider.SetActive(true);
             metronome.metronomeGUI.transform.localScale = metronome.MIN_SCALE;
             metronome.backgroundCollider.transform.localPosition = new Vector3(0.0f, 0.0f, 10.0f);
@@ -1302,11 +1302,11 @@ namespace Torvotor.Metronome
             // playing unchecks it.
             if (!isPlaying)
             {
-                playCheeckBox.IsChecked = true;
+                playCheckBox.IsChecked = true;
             }
             else
             {
-                playCheeckBox.IsChecked = false;
+                playCheckBox.IsChecked = false;
             }
             isPlaying = true;
             StopCoroutine("Tick");
@@ -1560,8 +1560,8 @@ namespace Torvotor.Metronome
             yield return new WaitForSeconds(0.5f);
             // After 0.5 s the button moves back to its saved spot, and another 0.5 s later the
             // panel may be opened again. This keeps a new open from starting during the return.
-            objectSmoothDampCorountine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, settings.GetVector3Value(MetronomeSettings.SettingsValuesNames.OldmetOFFposition).x, settings.GetVector3Value(MetronomeSettings.SettingsValuesNames.OldmetOFFposition).y);
-            StartCoroutine(objectSmoothDampCorountine);
+            objectSmoothDampCoroutine = metronome.CameraSmoothDampToSettingsPosition(metronome.metronomOFF.gameObject, settings.GetVector3Value(MetronomeSettings.SettingsValuesNames.OldmetOFFposition).x, settings.GetVector3Value(MetronomeSettings.SettingsValuesNames.OldmetOFFposition).y);
+            StartCoroutine(objectSmoothDampCoroutine);
             yield return new WaitForSeconds(0.5f);
             allowToMetronomeShow = true;
         }
@@ -1662,7 +1662,7 @@ namespace Torvotor.Metronome
             StartCoroutine(MetOFFShow());
         }
 
-        IEnumerator MeternomeMove(MetOFF_LongPressScript script)
+        IEnumerator MetronomeMove(MetOFF_LongPressScript script)
         {
             while (true)
             {
