@@ -172,9 +172,9 @@ public class ModePanelGUIManager : MonoBehaviour {
     {
         // Moves the panel down relative to its current position. If this runs twice without a
         // restore between, the shifts add up.
-        float moveUp = AdMobManager.Instance.GetBannerHeightMainCameraUnits();
+        float bannerHeight = AdMobManager.Instance.GetBannerHeightMainCameraUnits();
         Vector3 temp = transform.position;
-        temp.y -= moveUp;
+        temp.y -= bannerHeight;
         transform.position = temp;
     }
     #endregion

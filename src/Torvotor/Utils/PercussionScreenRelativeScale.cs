@@ -13,18 +13,16 @@ namespace Torvotor.Utils
 
         void TransformObject()
         {
-            Vector3 lossyScale = transform.localScale;
-
             // Aspect times orthographicSize is half the view width. With 1.6 and 5 that gives 8,
             // so the scale is multiplied by 8 / 10.24 * 1.2 = 0.9375.
-            lossyScale = lossyScale * ((Camera.main.aspect * Camera.main.orthographicSize) / 10.24f)*1.2f;
+            Vector3 scale = transform.localScale * ((Camera.main.aspect * Camera.main.orthographicSize) / 10.24f)*1.2f;
 
             // Z is forced to 1 whatever the original depth scale was.
-            lossyScale.z = 1;
+            scale.z = 1;
 
-            if (transform.localScale != lossyScale)
+            if (transform.localScale != scale)
             {
-                transform.localScale = lossyScale;              
+                transform.localScale = scale;              
             }
         }
     }
