@@ -238,8 +238,7 @@ public class MidiPlayer : MonoBehaviour {
 		}
 
 		// Builds the hit from the mapped drum number, the time and the hi-hat flag.
-		Drum drum = new Drum (id, time, openHiHat)
-		;return drum;
+		return new Drum (id, time, openHiHat);
 	}
 
 	/// <summary>

@@ -83,11 +83,9 @@ public class Settings
 	public static float  OrthographicWidth { get { return OrthographicHeight * Camera.main.aspect; } }
 
 	public void UIButtonSettingsTickHandler(object sender) {
-		bool check = true;
-
 		UISettingsButton bt = sender as UISettingsButton;
 		if ( bt ) {
-			SetValue(bt.settingsValueName, bt.IsActive == check);
+			SetValue(bt.settingsValueName, bt.IsActive);
 		}
 	}
 

@@ -29,7 +29,7 @@ public class SongsManager : MonoBehaviour {
 					instance.CreateList();
 					instance.Save();
 				} else {
-					instance.songs = (List<Song>)SerializationExtensions.LoadFromPlayerPrefs<List<Song>>(PREFS_KEY);
+					instance.songs = SerializationExtensions.LoadFromPlayerPrefs<List<Song>>(PREFS_KEY);
 				}
 			}
 			return instance;

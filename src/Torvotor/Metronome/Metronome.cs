@@ -337,18 +337,15 @@ namespace Torvotor.Metronome
             // looping.
             yield return 0;
             float smoothTime = 0.1f;
-            float targetPosition = -1;
             float difference = 0f;
             bool cou = false;
-
-            targetPosition = position;
 
             float newPosition;
             if (transformX)
             {
                 // The X glide uses yVelocity and the Y glide xVelocity; the two methods share
                 // these fields.
-                newPosition = Mathf.SmoothDamp(targetObject.transform.position.x, targetPosition, ref yVelocity, smoothTime);
+                newPosition = Mathf.SmoothDamp(targetObject.transform.position.x, position, ref yVelocity, smoothTime);
 
                 if (targetObject.transform.position.y > Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height)).y - 0.8f * locScale)
                 {
@@ -363,12 +360,12 @@ namespace Torvotor.Metronome
                     offPoz.y = targetObject.transform.position.y;
                 }
                 targetObject.transform.position = new Vector3(newPosition, offPoz.y, targetObject.transform.position.z);
-                difference = targetObject.transform.position.x - targetPosition;
+                difference = targetObject.transform.position.x - position;
 
             }
             else
             {
-                newPosition = Mathf.SmoothDamp(targetObject.transform.position.y, targetPosition, ref xVelocity, smoothTime);
+                newPosition = Mathf.SmoothDamp(targetObject.transform.position.y, position, ref xVelocity, smoothTime);
 
                 if (targetObject.transform.position.x > Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0)).x - 0.8f * locScale)
                 {
@@ -383,7 +380,7 @@ namespace Torvotor.Metronome
                     offPoz.x = targetObject.transform.position.x;
                 }
                 targetObject.transform.position = new Vector3(offPoz.x, newPosition, targetObject.transform.position.z);
-                difference = targetObject.transform.position.y - targetPosition;
+                difference = targetObject.transform.position.y - position;
             }
 
             // Stops within 0.01 units of the target; then the final position is saved to settings.
@@ -415,7 +412,6 @@ namespace Torvotor.Metronome
             metOFFmove = true;
             yield return 0;
             float smoothTime = 0.1f;
-            float targetPositionX = positionX;
             float targetPositionY = positionY;
 
             // Only the top edge is clamped here; cameraPozY is the half-height computed in Init.
@@ -424,14 +420,12 @@ namespace Torvotor.Metronome
                 targetPositionY = cameraPozY - 0.8f * locScale;
             }
 
-            float newPositionX = Mathf.SmoothDamp(targetObject.transform.localPosition.x, targetPositionX, ref xVelocity, smoothTime);
+            float newPositionX = Mathf.SmoothDamp(targetObject.transform.localPosition.x, positionX, ref xVelocity, smoothTime);
             float newPositionY = Mathf.SmoothDamp(targetObject.transform.localPosition.y, targetPositionY, ref yVelocity, smoothTime);
 
             targetObject.transform.localPosition = new Vector3(newPositionX, newPositionY, targetObject.transform.localPosition.z);
-            float differenceX = 0f;
-            float differenceY = 0f;
-            differenceX = targetObject.transform.localPosition.x - targetPositionX;
-            differenceY = targetObject.transform.localPosition.y - targetPositionY;
+            float differenceX = targetObject.transform.localPosition.x - positionX;
+            float differenceY = targetObject.transform.localPosition.y - targetPositionY;
 
             // Continues until both axes are within 0.01 units; unlike the one-axis variant it does
             // not save the position.

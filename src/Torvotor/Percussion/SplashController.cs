@@ -97,9 +97,8 @@ namespace Torvotor.Percussion
         /// </summary>
         IEnumerator LightsCoroutines()
         {
-            Vector3 myVector = new Vector3(0, 0, Constants.SPLASH_LIGHTS_Z_POSITION);
             yield return null;
-            if (!GameManager.Instance.AllowToShowBanner || light1.GetComponent<BezierController>().transform.position == myVector)
+            if (!GameManager.Instance.AllowToShowBanner || light1.GetComponent<BezierController>().transform.position == new Vector3(0, 0, Constants.SPLASH_LIGHTS_Z_POSITION))
             {
                 animation.Play();
                 if (GameManager.Instance.AllowToShowBanner)
@@ -152,9 +151,8 @@ namespace Torvotor.Percussion
                 {
                     yield return 0;
                 }
-                bool adsShowed = GameManager.Instance.AdsManager.TryShowFullScreenAd(false);
                 // With no ad shown there is no close event, so the container is hidden here.
-                if (!adsShowed)
+                if (!GameManager.Instance.AdsManager.TryShowFullScreenAd(false))
                 {
                     AfterAd();
                 }

@@ -65,7 +65,7 @@ namespace Torvotor.Percussion.Utils {
                 }
                 else
                 {
-                    (drum).OnDrumClick -= KeyPressed;
+                    drum.OnDrumClick -= KeyPressed;
                 }
             }
         }
@@ -104,7 +104,7 @@ namespace Torvotor.Percussion.Utils {
                 }
                 else
                 {
-                    (drum).OnDrumClick += KeyPressed;
+                    drum.OnDrumClick += KeyPressed;
                 }
             }
         }
