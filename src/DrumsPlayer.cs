@@ -119,11 +119,11 @@ public class DrumsPlayer : MonoBehaviour
     {
         List<Drum> drumsList = new List<Drum>();
         // A missing file yields an empty list, so playback ends at once and resets the timer.
-        if (File.Exists(Application.persistentDataPath + "/DrumSongs/" + songName + ".data"))
+        if (File.Exists(Application.persistentDataPath + "/" + MidiPlayer.FOLDER_NAME + "/" + songName + ".data"))
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
             binaryFormatter.Binder = new DrumSongBinder();
-            using (FileStream fileStream = File.Open(Application.persistentDataPath + "/DrumSongs/" + songName + ".data", FileMode.Open))
+            using (FileStream fileStream = File.Open(Application.persistentDataPath + "/" + MidiPlayer.FOLDER_NAME + "/" + songName + ".data", FileMode.Open))
                 drumsList = (List<Drum>)binaryFormatter.Deserialize(fileStream);
         }
         return drumsList;

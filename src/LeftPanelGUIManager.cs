@@ -347,7 +347,7 @@ public class LeftPanelGUIManager : MonoBehaviour
 			recordingTime.text = "0" + counter / 60 +":"+ (counter%60).ToString("D"+2);
 			// Recording is capped at 240 s (4:00), at which point it ends and the save popup
 			// opens.
-			if(counter < 240)
+			if(counter < Constants.SECONDS_TO_RECORD)
 				StartCoroutine("RecordingTime");
 			else
 				EndRecording();

@@ -150,7 +150,7 @@ public class MainMenuGUIManager : MonoBehaviour
 			// While the menu is closed, the menu button sprite is drawn on the UI layer at order
 			// 50; when open, it moves to the Menu layer at order 100.
 			sprite.sortingOrder = 50;
-			sprite.sortingLayerName = "UI";
+			sprite.sortingLayerName = Constants.SortingLayerNames.UI;
 			mainMenu.gameObject.SetActive(false);
 			_Sprite.sprite = defaultSprite;
 			// Opening the menu stops the auto-drummer riff, and closing the menu restarts it.
@@ -426,7 +426,7 @@ public class MainMenuGUIManager : MonoBehaviour
 	IEnumerator CheckAd()
 	{
 		startAdCoroutine = false;
-		yield return new WaitForSeconds(180f);
+		yield return new WaitForSeconds(Constants.SECONDS_BETWEEN_ADS);
 		allowToShowAd = true;
 		startAdCoroutine = true;
 	}

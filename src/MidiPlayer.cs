@@ -274,13 +274,13 @@ public class MidiPlayer : MonoBehaviour {
     {
         try
         {
-            if (!File.Exists(Application.persistentDataPath + "/DrumSongs"))
+            if (!File.Exists(Application.persistentDataPath + "/" + FOLDER_NAME))
             {
-                Directory.CreateDirectory(Application.persistentDataPath + "/DrumSongs");
+                Directory.CreateDirectory(Application.persistentDataPath + "/" + FOLDER_NAME);
             }
 
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Create(Application.persistentDataPath + "/DrumSongs/" + newSong.songName + ".data");
+            FileStream file = File.Create(Application.persistentDataPath + "/" + FOLDER_NAME + "/" + newSong.songName + ".data");
             bf.Serialize(file, newSong.DrumList);
             file.Close();
 

@@ -190,9 +190,9 @@ public class RecordedListGUIManager : PanelResizer
         }
         leftPanel.ResetSongName();
         GameManager.Instance.SongsManager.RemoveSong(name);
-        // Must match the path SaveFile writes: persistent data, DrumSongs, the song name and
+        // Must match the path SaveFile writes: persistent data, FOLDER_NAME, the song name and
         // ".data".
-        string deletePath = Application.persistentDataPath + "/DrumSongs/" + name + ".data";
+        string deletePath = Application.persistentDataPath + "/" + MidiPlayer.FOLDER_NAME + "/" + name + ".data";
         if (System.IO.File.Exists(deletePath))
         {
             System.IO.File.Delete(deletePath);

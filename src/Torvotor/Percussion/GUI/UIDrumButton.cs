@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using Torvotor.TorvotorGUI;
+using Torvotor.Percussion.Utils;
 
 namespace Torvotor.Percussion.GUI
 {
@@ -226,7 +227,7 @@ namespace Torvotor.Percussion.GUI
 
             //grafika
             buttonClickAction = GUIModel.GuiActions.Drum;
-            Sprite.sortingLayerName = "Drums";
+            Sprite.sortingLayerName = Constants.SortingLayerNames.DRUMS;
             Sprite.sortingOrder = baseOrderLayer;
             basePosition = gameObject.transform.localPosition;
             VolumeContainer.gameObject.SetActive(false);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Torvotor.Percussion;
 using Torvotor.TorvotorGUI;
+using Torvotor.Percussion.Utils;
 
 namespace Torvotor.Percussion.GUI
 {
@@ -111,7 +112,7 @@ namespace Torvotor.Percussion.GUI
 
             //grafika
             buttonClickAction = GUIModel.GuiActions.Drum;
-            Sprite.sortingLayerName = "Drums";
+            Sprite.sortingLayerName = Constants.SortingLayerNames.DRUMS;
             Sprite.sortingOrder = baseOrderLayer;
             basePosition = gameObject.transform.localPosition;
             VolumeContainer.gameObject.SetActive(false);

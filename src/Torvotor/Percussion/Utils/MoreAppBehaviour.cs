@@ -41,7 +41,7 @@ namespace Torvotor.Percussion.Utils
             switch(senderButton.buttonClickAction)
             {
                 case GUIModel.GuiActions.RateUs:
-                    Application.OpenURL("https://play.google.com/store/apps/details?id=pl.torvotor.realdrums");
+                    Application.OpenURL(Constants.DRUMS_URL);
                     break;
                     
             }  
